@@ -1,0 +1,66 @@
+using SolveTia.Database;
+using SolveTia.Constants.Appli;
+using SolveTia.Constants.ConstStrings;
+using SolveTia.Resources.Strings;
+using SolveTia.Utils.Enums.ConformityEnums.ExportConformity;
+using SolveTia.Utils.Helpers;
+using SolveTia.ViewModels;
+using System.Security.Cryptography;
+using Syncfusion.Licensing;
+using SQLite;
+
+namespace SolveTia.Appli;
+
+public class AppSettings
+{
+    public AppSettings()
+    {
+        DriverInstalled = false;
+        IsAdvancedLicense = false;
+        VallatraWebUsername = string.Empty;
+        VallatraWebServerValue = string.Empty;
+        VallatraWebCookie = string.Empty;
+        DateLicenceVallatraWeb = null;
+        CompanyName = string.Empty;
+        CompanyAddress = string.Empty;
+        CompanyPhone = string.Empty;
+        CompanyMail = string.Empty;
+        CompanyLogoPath = string.Empty;
+        CompanyFooterPath = string.Empty;
+    }
+
+    [PrimaryKey] [AutoIncrement] public int Id { get; set; }
+
+    public bool DriverInstalled { get; set; }
+    public string OperatorName { get; set; }
+    public string CompanyName { get; set; }
+    public string CompanyAddress { get; set; }
+    public string CompanyMail { get; set; }
+    public string CompanyPhone { get; set; }
+    public string CompanyLogoPath { get; set; }
+    public string CompanyFooterPath { get; set; }
+    public string SignaturePath { get; set; }
+
+    public bool IsAdvancedLicense { get; set; }
+    public bool IsInternalLicense { get; set; }
+    public string VallatraWebUsername { get; set; }
+    public string VallatraWebServerValue { get; set; }
+    public string VallatraWebCookie { get; set; }
+    public DateTime? DateLicenceVallatraWeb { get; set; }
+
+    public void Insert()
+    {
+        DatabaseManager.GetInstance().dbConnection.Insert(this);
+    }
+
+    public void Update()
+    {
+        DatabaseManager.GetInstance().dbConnection.Update(this);
+        FlyoutViewModel.Instance.SetLicenceSolveTia();
+    }
+
+    public static AppSettings Select()
+    {
+        return DatabaseManager.GetInstance().dbConnection.FindWithQuery<AppSettings>("SELECT * FROM AppSettings LIMIT 1");
+    }
+}

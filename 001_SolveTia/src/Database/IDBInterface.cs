@@ -1,0 +1,8 @@
+using SQLite;
+
+namespace SolveTia.Database;
+
+public interface IDBInterface
+{
+    SQLiteConnection CreateConnection();
+}

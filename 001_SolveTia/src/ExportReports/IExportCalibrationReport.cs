@@ -1,0 +1,8 @@
+namespace SolveTia.ExportReports;
+
+public interface IExportCalibrationReport
+{
+    void DisplayAlert(string message);
+
+    Task<bool> CreateCalibrationReportExcelAndPdf(bool IsPDF);
+}

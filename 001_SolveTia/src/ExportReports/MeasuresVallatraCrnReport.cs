@@ -1,0 +1,84 @@
+using System.Reflection;
+using Syncfusion.XlsIO;
+using SolveTia.Datas.MeasuresDatas;
+using SolveTia.Extensions;
+using SolveTia.Services;
+
+namespace SolveTia.ExportReports
+{
+	internal class MeasuresVallatraCrnReport
+	{
+		public static MeasuresVallatraCrnReport Instance { get; } = new MeasuresVallatraCrnReport();
+
+		public async Task CreateMeasureExport(System.Collections.ObjectModel.ObservableCollection<Measure> SelectedMeasure)
+		{
+			var stream = GetTemplate();
+			var app = new ExcelEngine();
+			var workbook = app.Excel.Workbooks.Open(stream);
+			stream.Dispose();
+
+			var sheet = workbook.Worksheets[0];
+			CompleteSheet(sheet, SelectedMeasure);
+
+			var ms = new MemoryStream();
+			workbook.SaveAs(ms);
+
+			await SaveStreamService.Instance.SaveMeasuresFile(ms);
+		}
+		public Stream GetTemplate()
+		{
+			if (System.Globalization.CultureInfo.CurrentCulture.ToString() == "fr-FR")
+				return typeof(App).GetTypeInfo().Assembly.GetManifestResourceStream("SolveTia.ExportReports.MeasuresReportTemplates.TemplateFr.Export_measure_riumcrn_template_fr.xlsx");
+			else
+				return typeof(App).GetTypeInfo().Assembly.GetManifestResourceStream("SolveTia.ExportReports.MeasuresReportTemplates.TemplateEn.Export_measure_riumcrn_template_en.xlsx");
+		}
+		private void CompleteSheet(IWorksheet sheet, System.Collections.ObjectModel.ObservableCollection<Measure> SelectedMeasure)
+		{
+			SetSensorType(sheet);
+			SetSerialNumber(sheet);
+			SetVersion(sheet);
+			SetMacAdress(sheet);
+			SetMeasures(sheet, SelectedMeasure);
+		}
+
+		private void SetSensorType(IWorksheet sheet)
+		{
+			if (Utils.Helpers.SensorsChecker.IsVallatraCrn())
+				sheet["C3"].Text = "VallatraCrn";
+
+		}
+		private void SetSerialNumber(IWorksheet sheet)
+		{
+			sheet["C4"].Text = GlobalSession.Instance.GlobalOldSensor != null ? GlobalSession.Instance.GlobalOldSensor.SerialNumber : GlobalSession.Instance.Sensor.SerialNumber;
+		}
+		private void SetVersion(IWorksheet sheet)
+		{
+			sheet["C5"].Text = GlobalSession.Instance.GlobalOldSensor != null ? GlobalSession.Instance.GlobalOldSensor.SensorVersion : GlobalSession.Instance.Sensor.Firmware;
+		}
+		private void SetMacAdress(IWorksheet sheet)
+		{
+			sheet["C6"].Text = GlobalSession.Instance.GlobalOldSensor != null ? GlobalSession.Instance.GlobalOldSensor.MacAdress : GlobalSession.Instance.Sensor.MacAddress;
+		}
+		private void SetMeasures(IWorksheet sheet, System.Collections.ObjectModel.ObservableCollection<Measure> SelectedMeasure)
+		{
+			for (int i = 0; i <= SelectedMeasure.Count() - 1; i++)
+			{
+				var index = 13 + i;
+				sheet[$"A{index}"].Text = SelectedMeasure[i].Date;
+				sheet[$"B{index}"].Text = SelectedMeasure[i].StartTime;
+				sheet[$"C{index}"].Text = SelectedMeasure[i].AverageCountRate.FormatToString();
+				sheet[$"D{index}"].Text = SelectedMeasure[i].ConfidenceIntervalAverageCountRate.FormatToString();
+				sheet[$"E{index}"].Text = $"{SelectedMeasure[i].TheoricalCountRate}";
+				sheet[$"F{index}"].Text = $"{SelectedMeasure[i].Error} %";
+				sheet[$"G{index}"].Text = $"{SelectedMeasure[i].Duration} s";
+				sheet[$"A{index}:G{index}"].RowHeight = 25;
+				sheet[$"A{index}:G{index}"].CellStyle.HorizontalAlignment = ExcelHAlign.HAlignCenter;
+				sheet[$"A{index}:G{index}"].CellStyle.VerticalAlignment = ExcelVAlign.VAlignCenter;
+				sheet[$"A{index}:G{index}"].Borders[ExcelBordersIndex.EdgeTop].LineStyle = ExcelLineStyle.Thin;
+				sheet[$"A{index}:G{index}"].Borders[ExcelBordersIndex.EdgeBottom].LineStyle = ExcelLineStyle.Thin;
+				sheet[$"A{index}:G{index}"].Borders[ExcelBordersIndex.EdgeLeft].LineStyle = ExcelLineStyle.Thin;
+				sheet[$"A{index}:G{index}"].Borders[ExcelBordersIndex.EdgeRight].LineStyle = ExcelLineStyle.Thin;
+			}
+		}
+	}
+}

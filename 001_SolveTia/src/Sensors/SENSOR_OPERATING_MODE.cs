@@ -1,0 +1,7 @@
+namespace SolveTia.Sensors;
+
+public enum SENSOR_OPERATING_MODE
+{
+    FACTORY = 0,
+    NORMAL = 1
+}

@@ -1,0 +1,7 @@
+namespace SolveTia.Sensors.Stick;
+
+public interface IMajSensor
+{
+    Task<bool> PreparationMaj();
+    Task<bool> Maj();
+}

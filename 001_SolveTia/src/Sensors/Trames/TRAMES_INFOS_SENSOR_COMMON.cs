@@ -1,0 +1,10 @@
+namespace SolveTia.Sensors.Trames;
+
+public enum TRAMES_INFOS_SENSOR_COMMON
+{
+    OPCODE_POSITION = 0,
+    PRODUCT_POSITION = 2,
+
+    ERROR_TYPE_POSITION = 1,
+    ERROR_MESSAGE_POSITION = 2
+}

@@ -1,0 +1,20 @@
+namespace SolveTia.Sensors.VallatraBox;
+
+public enum TRAME_INFOS_RIUMBOX_DATAS
+{
+    OPERATING_MODE_POSITION = 1,
+    STATUT_POSITION = 2,
+    STATUT_SIZE = 4,
+
+    HORODATAGE_POSITION = 6,
+    HORODATAGE_SIZE = 4,
+
+    CPS_POSITION = 10,
+    CPS_SIZE = 4,
+
+    DOSERATE_POSITION = 14,
+    DOSERATE_SIZE = 4,
+
+    TEMPERATURE_POSITION = 18,
+    TEMPERATURE_SIZE = 4,
+}

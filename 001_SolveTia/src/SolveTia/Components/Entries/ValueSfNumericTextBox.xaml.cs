@@ -1,0 +1,11 @@
+using Syncfusion.Maui.Inputs;
+
+namespace SolveTia.Components.Entries;
+
+public partial class ValueSfNumericTextBox : SfNumericEntry
+{
+    public ValueSfNumericTextBox()
+    {
+        InitializeComponent();
+    }
+}

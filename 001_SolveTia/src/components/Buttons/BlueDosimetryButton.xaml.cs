@@ -1,0 +1,11 @@
+using Microsoft.Maui.Controls;
+
+namespace SolveTia.Components.Buttons;
+
+public partial class BlueDosimetryButton : Button
+{
+    public BlueDosimetryButton()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using Syncfusion.Maui.Buttons;
+
+namespace SolveTia.Components.Buttons;
+
+public partial class BlueWithIconButton : SfButton
+{
+    public BlueWithIconButton()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using Syncfusion.Maui.Buttons;
+
+namespace SolveTia.Components.Buttons;
+
+public partial class DarkButton : SfButton
+{
+    public DarkButton()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolveTia.Components.Buttons;
+
+public partial class TransparentGreyButton : Button
+{
+	public TransparentGreyButton()
+	{
+		InitializeComponent();
+	}
+}

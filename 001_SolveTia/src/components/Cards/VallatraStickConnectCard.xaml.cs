@@ -1,0 +1,11 @@
+using Syncfusion.Maui.Buttons;
+
+namespace SolveTia.Components.Cards;
+
+public partial class VallatraStickConnectCard : SfButton
+{
+	public VallatraStickConnectCard()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,10 @@
+namespace SolveTia.Components.Entries
+{
+    public partial class TextEntry : Entry
+    {
+        public TextEntry()
+        {
+            InitializeComponent();
+        }
+    }
+}

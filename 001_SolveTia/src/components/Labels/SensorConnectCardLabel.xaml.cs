@@ -1,0 +1,9 @@
+namespace SolveTia.Components.Labels;
+
+public partial class SensorConnectCardLabel : Label
+{
+    public SensorConnectCardLabel()
+    {
+        InitializeComponent();
+    }
+}

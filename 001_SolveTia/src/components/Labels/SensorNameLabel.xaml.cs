@@ -1,0 +1,9 @@
+namespace SolveTia.Components.Labels;
+
+public partial class SensorNameLabel : Label
+{
+	public SensorNameLabel()
+	{
+		InitializeComponent();
+    }
+}

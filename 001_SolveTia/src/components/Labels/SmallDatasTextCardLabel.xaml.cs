@@ -1,0 +1,9 @@
+namespace SolveTia.Components.Labels;
+
+public partial class SmallDatasTextCardLabel : Label
+{
+	public SmallDatasTextCardLabel()
+	{
+		InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolveTia.Components.Labels;
+
+public partial class SmallTextCardLabel : Label
+{
+    public SmallTextCardLabel()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,13 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+
+namespace SolveTia.Components.Labels;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class SubtitleLabel : Label
+{
+	public SubtitleLabel()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,9 @@
+namespace SolveTia.Components.Labels;
+
+public partial class TitleConnectLabel
+{
+    public TitleConnectLabel()
+    {
+        InitializeComponent();
+    }
+}
