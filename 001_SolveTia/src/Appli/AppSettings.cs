@@ -1,8 +1,5 @@
 using SolveTia.Database;
-using SolveTia.Constants.Appli;
-using SolveTia.Constants.ConstStrings;
 using SolveTia.Resources.Strings;
-using SolveTia.Utils.Enums.ConformityEnums.ExportConformity;
 using SolveTia.Utils.Helpers;
 using SolveTia.ViewModels;
 using System.Security.Cryptography;

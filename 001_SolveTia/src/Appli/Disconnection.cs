@@ -1,5 +1,4 @@
 using SolveTia.Database;
-using SolveTia.VallatraWeb.VallatraWebSolrenor;
 using SolveTia.Sensors.Old.VallatraBoxOld.VallatraBoxOld;
 using SolveTia.Sensors.Stick;
 using SolveTia.Sensors.RadNextGen;
@@ -17,12 +16,10 @@ using SolveTia.ViewModels.DiagnosticSensorViewModels;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraLightsViewModels;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModels;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraStickViewModels;
-using SolveTia.ViewModels.SampleMeasureViewModels;
 using SolveTia.Views;
 using SolveTia.Views.CalibrationViews;
 using SolveTia.Views.ConformityViews;
 using SolveTia.Views.DiagnosticSensorViews;
-using SolveTia.Views.MainMenu;
 using SolveTia.Views.ParametersViews;
 using SolveTia.Views.PopUps;
 using SQLite;
@@ -132,7 +129,6 @@ public static class Disconnection
         SensorGlobalVallatraOpViewModel.Instance.ClosePopupBeforeDisconnect(); //Clear data during disconnect VallatraOp (VallatraParameters - Bouton Reset)
         DosimetryConformityVallatraOpViewModel.Instance.ClearDatas();
         SpectrometryViewModel.Instance.ClearData();
-        SpectrometryConformityVallatraOpViewModel.Instance.ClearData();
         InformationOldViewModel.Instance.ClearDatas();
         await DosimetryViewModel.Instance.ClearData();
 

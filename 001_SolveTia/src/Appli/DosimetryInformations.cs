@@ -1,6 +1,5 @@
 using SolveTia.Database;
 using SolveTia.Resources.Strings;
-using SolveTia.Utils.Helpers.LocalizationHelpers.Csv;
 using SQLite;
 
 namespace SolveTia.Appli;

@@ -1,9 +1,7 @@
 using Microsoft.Maui.Layouts;
 using SolveTia.Appli;
 using SolveTia.Datas.MeasuresDatas;
-using SolveTia.Exceptions;
 using SolveTia.Extensions;
-using SolveTia.Sensors.Network;
 using SolveTia.Sensors.VallatraBox;
 using SolveTia.Sensors.VallatraCRN;
 using SolveTia.Sensors.VallatraLights.RDetect;
@@ -24,7 +22,6 @@ using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.C
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraLightsViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.ConformityVallatraOpPopUpViewModels;
-using SolveTia.ViewModels.SetupViewModels.ActivitiesVariationViewModels;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -33,6 +30,7 @@ using Syncfusion.XlsIORenderer;
 using SolveTia.Resources.Strings;
 using Syncfusion.Pdf;
 using Syncfusion.Drawing;
+using SolveTia.ViewModels.CalibrationViewModels;
 
 namespace SolveTia.ExportReports
 {
@@ -514,19 +512,19 @@ namespace SolveTia.ExportReports
 
         public void SetSpectralResponse(IWorksheet sheet)
         {
-            if (SpectrometryConformityVallatraOpViewModel.Instance.TheoricalValueEnergy == 662)
+            if (SpectrometryViewModel.Instance.TheoricalValueEnergy == 662)
             {
                 sheet["B22"].Text = sheet["B22"].Text + AppRes.source_Cs_137;
             }
-            else if (SpectrometryConformityVallatraOpViewModel.Instance.TheoricalValueEnergy == 1333)
+            else if (SpectrometryViewModel.Instance.TheoricalValueEnergy == 1333)
             {
                 sheet["B22"].Text = sheet["B22"].Text + " Co60";
             }
 
-            sheet["D22"].Text = SpectrometryConformityVallatraOpViewModel.Instance.TheoricalValueEnergy.FormatToString() + " keV*";
-            sheet["E22"].Text = SpectrometryConformityVallatraOpViewModel.Instance.EnergyValue.FormatToString() + " keV";
-            sheet["F22"].Text = AppRes.percent_error_twenty + (20 * SpectrometryConformityVallatraOpViewModel.Instance.TheoricalValueEnergy / 100) + " keV)";
-            sheet["G22"].Text = new PercentErrorConverter().Convert(SpectrometryConformityVallatraOpViewModel.Instance.Error);
+            sheet["D22"].Text = SpectrometryViewModel.Instance.TheoricalValueEnergy.FormatToString() + " keV*";
+            sheet["E22"].Text = SpectrometryViewModel.Instance.EnergyValue.FormatToString() + " keV";
+            sheet["F22"].Text = AppRes.percent_error_twenty + (20 * SpectrometryViewModel.Instance.TheoricalValueEnergy / 100) + " keV)";
+            sheet["G22"].Text = new PercentErrorConverter().Convert(SpectrometryViewModel.Instance.Error);
             sheet["H22"].Text = AutotestConformityVallatraOpViewModel.Instance.SpectrometryMeasureCurrentState == MEASURE_STATE.COMPLIANT ? AppRes.yes : AppRes.no;
 
             sheet["H22"].CellStyle.Color = AutotestConformityVallatraOpViewModel.Instance.SpectrometryMeasureCurrentState == MEASURE_STATE.COMPLIANT ? _green : _red;

@@ -3,5 +3,12 @@ namespace SolveTia.Sensors;
 public enum SENSOR_OPERATING_MODE
 {
     FACTORY = 0,
-    NORMAL = 1
+    NORMAL = 1,
+    STANDARD = NORMAL,
+    MODE_NORMAL = NORMAL,
+    OPERATING_MODE_NORMAL = NORMAL,
+    DETECTION = 2,
+    MODE_AIRPLUG = 3,
+    ADVANCED = 4,
+    OPERATING_MODE_INSTANT = 5
 }

@@ -1,4 +1,3 @@
-using SolveTia.Models;
 using SolveTia.Sensors.RadNextGen;
 using SolveTia.Sensors.VallatraLights.RDetect;
 using SolveTia.Sensors.Stick;

@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using SolveTia.Models;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewModels;
 
 namespace SolveTia.Services;

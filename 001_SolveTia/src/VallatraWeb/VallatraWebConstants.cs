@@ -1,5 +1,4 @@
 using SolveTia.Resources.Strings;
-using SolveTia.VallatraWeb.VallatraWebV2.Api;
 
 namespace SolveTia.VallatraWeb
 {
@@ -15,6 +14,7 @@ namespace SolveTia.VallatraWeb
         
         public static readonly string App = "https://app.service.example";
         public static readonly string DrasaTec = "https://app.tenant-a.service.example";
+        public static readonly string RaysUp = "https://app.tenant-d.service.example";
         public static readonly string CtrlQual = "https://ctrl-qual.service.example";
         public static readonly string Rie = "https://tenant-b.service.example";
         public static readonly string Rel = "https://tenant-c.app.service.example";

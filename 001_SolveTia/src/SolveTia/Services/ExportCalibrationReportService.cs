@@ -9,7 +9,6 @@ using SolveTia.Sensors.Old.VallatraBoxOld.VallatraBoxOld;
 using SolveTia.Sensors.Stick;
 using SolveTia.ViewModels.CalibrationViewModels;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewModels;
-using SolveTia.Views.Calibration;
 using System.Diagnostics;
 using Windows.Storage;
 using Syncfusion.Drawing;

@@ -5,7 +5,7 @@ namespace SolveTia.Utils.Extensions;
 
 public static class UnityExtension
 {
-    public static string SetCountRateUnity(double CountRate)
+    public static string SetCountRateUnity(this double CountRate)
     {
         // 0 à 999.99 cps
         if ((CountRate >= 0 && CountRate <= 999.99) || Double.IsNaN(CountRate))
@@ -35,7 +35,7 @@ public static class UnityExtension
         return CountRateUnits.Overload;
     }
     
-    public static Tuple<double, string> GetCountRateUnity(double CountRate)
+    public static Tuple<double, string> GetCountRateUnity(this double CountRate)
     {
         // 0 à 999.99 cps
         if ((CountRate >= 0 && CountRate <= 999.99) || Double.IsNaN(CountRate))
@@ -65,7 +65,7 @@ public static class UnityExtension
         return new Tuple<double, string>(CountRate, CountRateUnits.Overload);
     }
 
-    public static string SetDoseRateUnity(double DoseRate)
+    public static string SetDoseRateUnity(this double DoseRate)
     {
         // 0 à 999.99 µSv/h
         if ((DoseRate >= 0 && DoseRate <= 999.99) || Double.IsNaN(DoseRate))
@@ -95,7 +95,7 @@ public static class UnityExtension
         return DoseRateUnits.Overload;
     }
 
-    public static Tuple<double, string> GetDoseRateUnity(double DoseRate)
+    public static Tuple<double, string> GetDoseRateUnity(this double DoseRate)
     {
         // 0 à 999.99 µSv/h
         if ((DoseRate is >= 0 and <= 999.99) || Double.IsNaN(DoseRate))
@@ -125,7 +125,7 @@ public static class UnityExtension
         return new Tuple<double, string>(DoseRate, DoseRateUnits.Overload);
     }
 
-    public static string SetCumulativeDoseUnity(double CumulativeDose)
+    public static string SetCumulativeDoseUnity(this double CumulativeDose)
     {
         // 0 à 999.99 µSv
         if ((CumulativeDose >= 0 && CumulativeDose <= 999.99) || Double.IsNaN(CumulativeDose))

@@ -1,6 +1,4 @@
 using SolveTia.Services;
-using static SolveTia.Sensors.Trames.Requests.TramesRequests;
-using static SolveTia.Sensors.Trames.Responses.TramesResponses;
 
 namespace SolveTia.ViewModels.CalibrationViewModels;
 

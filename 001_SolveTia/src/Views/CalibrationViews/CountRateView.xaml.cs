@@ -1,6 +1,5 @@
 using SolveTia.Audio;
 using SolveTia.Resources.Strings;
-using SolveTia.Utils.Torvonor.Managers;
 using SolveTia.Utils.Helpers;
 using SolveTia.ViewModels.CalibrationViewModels;
 using SolveTia.Views.PopUps;

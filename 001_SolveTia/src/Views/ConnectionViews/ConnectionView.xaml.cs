@@ -3,7 +3,6 @@ using SolveTia.Components.Dialogs;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors.Old.VallatraBoxOld;
 using SolveTia.Sensors.Stick;
-using SolveTia.Views.DeviceViews;
 
 namespace SolveTia.Views.ConnectionViews;
 

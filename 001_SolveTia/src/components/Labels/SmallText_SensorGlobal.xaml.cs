@@ -1,7 +1,6 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
-using SolveTia.Views.ConvivialityViews.HomeServicesConvivialityViews;
 
 namespace SolveTia.Components.Labels;
 

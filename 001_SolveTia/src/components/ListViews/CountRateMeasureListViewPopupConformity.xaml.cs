@@ -1,9 +1,7 @@
-using SolveTia.Datas.DevicesDatas.Sensors.SensorsDatas;
 using SolveTia.Datas.MeasuresDatas;
 using SolveTia.Resources.Strings;
 using SolveTia.Utils.Converters.UnitsConverters;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraLightsViewModels;
-using SolveTia.Views.ConformityViews.ConformityVallatraLightsViewsPopupModal;
 using System.Collections.ObjectModel;
 
 namespace SolveTia.Components.ListViews;

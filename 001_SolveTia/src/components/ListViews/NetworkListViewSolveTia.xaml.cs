@@ -23,7 +23,7 @@ public partial class NetworkListViewSolveTia
         else if (SensorsChecker.IsVallatraCrn())
             BindingContext = NetworkVallatraCrnViewModel.Instance;
 
-        else if (GlobalSession.Instance.GlobalOldSensor == VallatraBoxOld.VallatraBoxOldModel.Instance)
+        else if (GlobalSession.Instance.GlobalOldSensor == Sensors.Old.VallatraBoxOld.VallatraBoxOld.VallatraBoxOldModel.Instance)
             BindingContext = OldNetworkConfigurationViewModel.Instance;
     }
     

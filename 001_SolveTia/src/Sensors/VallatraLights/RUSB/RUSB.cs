@@ -3,27 +3,8 @@ using System.Security;
 using System.Security.Cryptography;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using SolveTia.Config;
-using SolveTia.Dialog;
-using SolveTia.Entities;
-using SolveTia.ex;
-using SolveTia.GatewayNS.Resources.Views.Filter;
 using SolveTia.Resources;
-using SolveTia.Resources.ApplicationData.Manager;
-using SolveTia.Resources.Database.dao;
-using SolveTia.Resources.Database.models;
-using SolveTia.Resources.Dialog;
-using SolveTia.Resources.Sensors.SensorsController;
-using SolveTia.Resources.Views;
-using SolveTia.Resources.Views.Files;
-using SolveTia.Sensors.ParameterSensor;
 using SolveTia.Sensors.VallatraLights.RLight;
-using SolveTia.Sensors.Sensors.SensorsFTP;
-using SolveTia.Sensors.Sensors.SensorsUSB;
-using SolveTia.Sensors.Sensors.SensorsWifi;
-using SolveTia.Sensors.Sensors.SensorsWifi.NetworkService;
-using SolveTia.Sensors.SensorsData;
-using static SolveTia.Gateway.Gateway;
 
 namespace SolveTia.Sensors.VallatraLights.RUSB
 {

@@ -6,8 +6,6 @@ using SolveTia.Datas.Networks;
 using SolveTia.VallatraWeb.VallatraWebOld;
 using SolveTia.Sensors.Old.VallatraBoxOld.VallatraBoxConfigurators;
 using SolveTia.Services;
-using SolveTia.Tool;
-using SolveTia.Tools;
 using SolveTia.Utils.Converters;
 using SolveTia.ViewModels.CalibrationViewModels;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewModels;

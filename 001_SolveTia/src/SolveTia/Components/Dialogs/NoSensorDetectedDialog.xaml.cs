@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Views;
-using SolveTia.Animations;
 using SolveTia.ViewModels;
 
 namespace SolveTia.Components.Dialogs;

@@ -91,7 +91,7 @@ public partial class DosimetrySfNumericTextBox : Frame
         if (DosimetryViewModel.Instance.MeasureDuration != 0)
         {
             NumericTextBox.Unfocus();
-            DosimetryViewModel.Instance.ButtonStartMeasurementTitle = Resources.Strings.AppRes.stop_measurement;
+            DosimetryViewModel.Instance.ButtonStartMeasurementTitle = SolveTia.Resources.Strings.AppRes.stop_measurement;
             DosimetryViewModel.Instance.StartMesure();
         }
     }

@@ -1,6 +1,5 @@
 using SolveTia.Datas.MeasuresDatas;
 using SolveTia.ViewModels.CalibrationViewModels;
-using SolveTia.ViewModels.SetupViewModels;
 using System.Collections.ObjectModel;
 
 namespace SolveTia.Components.ListViews;
@@ -33,7 +32,7 @@ public partial class MeasuresListViewpopUp : ContentView
         if (measurement.CurrentState == MEASURE_STATE.UNDEFINED || measurement.CurrentState == MEASURE_STATE.NOT_COMPLIANT)
         {
             DatasViewModel.Instance.ListOfMeasures[index].CurrentState = MEASURE_STATE.COMPLIANT;
-            button.Text = Resources.Strings.AppRes.conforme;
+            button.Text = SolveTia.Resources.Strings.AppRes.conforme;
             button.BackgroundColor = Color.FromHex("#B1E6E8");
             button.TextColor = Color.FromHex("#13B7BB");
             button.BorderColor = Color.FromHex("#13B7BB");
@@ -41,7 +40,7 @@ public partial class MeasuresListViewpopUp : ContentView
         else if (measurement.CurrentState == MEASURE_STATE.COMPLIANT)
         {
             DatasViewModel.Instance.ListOfMeasures[index].CurrentState = MEASURE_STATE.NOT_COMPLIANT;
-            button.Text = Resources.Strings.AppRes.non_conforme;
+            button.Text = SolveTia.Resources.Strings.AppRes.non_conforme;
             button.BackgroundColor = Color.FromHex("#707070");
             button.TextColor = Colors.White;
             button.BorderColor = Color.FromHex("#E0E0E0");
@@ -60,13 +59,13 @@ public partial class MeasuresListViewpopUp : ContentView
         // A selected measure is undefined
         if (DatasViewModel.Instance.ListOfMeasures.Any(a => a.Selected && a.CurrentState == MEASURE_STATE.UNDEFINED))
         {
-            DatasViewModel.Instance.InformatifText = Resources.Strings.AppRes.all_selected_measure_not_defined;
+            DatasViewModel.Instance.InformatifText = SolveTia.Resources.Strings.AppRes.all_selected_measure_not_defined;
             DatasViewModel.Instance.AreMeasureUndefined = true;
         }
         // A selected measure is NOT_COMPLIANT
         else if (DatasViewModel.Instance.ListOfMeasures.Any(a => a.Selected && a.CurrentState == MEASURE_STATE.NOT_COMPLIANT))
         {
-            DatasViewModel.Instance.InformatifText = Resources.Strings.AppRes.all_mesure_selected_notconform;
+            DatasViewModel.Instance.InformatifText = SolveTia.Resources.Strings.AppRes.all_mesure_selected_notconform;
             DatasViewModel.Instance.AreMeasureUndefined = false;
         }
         // All selected measures are COMPLIANT
@@ -74,19 +73,19 @@ public partial class MeasuresListViewpopUp : ContentView
         {
             if (DatasViewModel.Instance.ListOfMeasures.Where(a => a.Selected && a.CurrentState == MEASURE_STATE.COMPLIANT).ToList().Count > 5)
             {
-                DatasViewModel.Instance.InformatifText = Resources.Strings.AppRes.max_five_measures_compliant_selected;
+                DatasViewModel.Instance.InformatifText = SolveTia.Resources.Strings.AppRes.max_five_measures_compliant_selected;
                 DatasViewModel.Instance.AreMeasureUndefined = true;
             }
             else
             {
-                DatasViewModel.Instance.InformatifText = Resources.Strings.AppRes.all_mesure_selected_conform;
+                DatasViewModel.Instance.InformatifText = SolveTia.Resources.Strings.AppRes.all_mesure_selected_conform;
                 DatasViewModel.Instance.AreMeasureUndefined = false;
             }         
         }
         //No measure selected
         else
         {
-            DatasViewModel.Instance.InformatifText = Resources.Strings.AppRes.not_mesure_selected;
+            DatasViewModel.Instance.InformatifText = SolveTia.Resources.Strings.AppRes.not_mesure_selected;
         }
 
         DatasViewModel.Instance.SetExportButtonsVisibility();

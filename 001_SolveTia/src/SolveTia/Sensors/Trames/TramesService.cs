@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using SolveTia.Charts.Datas;
-using SolveTia.Charts.Datas.DoseRateDatas;
 using SolveTia.Datas;
 using SolveTia.Datas.Networks;
-using SolveTia.Models.Plotteds;
-using SolveTia.Models.SensorModels.SensorModels.AlarmModels;
 using SolveTia.VallatraWeb.VallatraWebOld;
 using SolveTia.VallatraWeb.VallatraWebResponses;
 using SolveTia.Sensors.VallatraOp;
@@ -22,10 +18,8 @@ using SolveTia.ViewModels.ConformityViewModels.ConformityRadNextGenViewModels.Co
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraBoxViewModels.ConformityVallatraBoxPopUpViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.ConformityVallatraCrnPopUpViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraLightsViewModels;
-using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.ConformityVallatraOpViewModels;
-using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.ConformityVallatraOpViewModels.ConformityVallatraOpPopUpViewModels;
+using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.ConformityVallatraOpPopUpViewModels;
 using SolveTia.ViewModels.DiagnosticSensorViewModels;
-using SolveTia.ViewModels.TestViewModels;
 using System;
 using System.Runtime.InteropServices;
 
@@ -254,10 +248,10 @@ namespace SolveTia.Sensors.Trames
         /// <param name="intinfos">Sous forme de tableau d'entier</param>
         /// <param name="stringinfos">Sous forme de tableau de chaie de caractères</param>
         /// <returns>Le tableau de byte correspondant à la trame</returns>
-        public byte[] Serialize(byte opCode, [Optional] int[] intinfos, [Optional] string[] stringinfos)
+        public byte[] Serialize(byte trame_id, [Optional] int[] intinfos, [Optional] string[] stringinfos)
         {
 
-            byte[] trameInByte = TrameSerializer.SelectTrameSerializer(opCode, intinfos, stringinfos);
+            byte[] trameInByte = TrameSerializer.SelectTrameSerializer(trame_id, intinfos, stringinfos);
 
             GlobalSession.Instance.LastTrameSizeSend = trameInByte.Length;
 

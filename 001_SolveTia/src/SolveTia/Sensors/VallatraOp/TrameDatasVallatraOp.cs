@@ -74,7 +74,6 @@ namespace SolveTia.Sensors.VallatraOp
             VallatraOpModel.Instance.Gap = Gap;
             VallatraOpModel.Instance.Histogram = Histogramme;
             SpectrometryViewModel.Instance.UpdateDatasSpectrum();
-            SpectrometryConformityVallatraOpViewModel.Instance.UpdateDatasSpectrum();
         }
         #endregion
     }

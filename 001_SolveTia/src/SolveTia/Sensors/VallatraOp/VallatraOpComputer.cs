@@ -5,9 +5,9 @@ namespace SolveTia.Sensors.VallatraOp
 {
     public static class VallatraOpComputer
     {
-        public static int CalculPercentErrorBetweenTheoricalAndMeasuredEnergyValues(int theoricalvalue, int measuredvalue)
+        public static int CalculPercentErrorBetweenTheoricalAndMeasuredEnergyValues(int theoricalValue, int measuredValue)
         {
-            return (int)((Math.Round((double)Math.Abs(theoricalvalue - measuredvalue) / theoricalvalue, 2)) * 100);
+            return (int)((Math.Round((double)Math.Abs(theoricalValue - measuredValue) / theoricalValue, 2)) * 100);
         }
 
         public static double CalculAdc(double adc)

@@ -2,9 +2,8 @@ using Syncfusion.Pdf.Graphics;
 using System;
 using System.Threading.Tasks;
 using SolveTia.Views.PopUps;
-using static SolveTia.Sensors.Trames.Requests.TramesRequests;
 using SolveTia.Sensors.Trames;
-using SolveTia.Sensors.Trames.Responses;
+using SolveTia.Resources.Strings;
 using SolveTia.Sensors;
 
 

@@ -6,8 +6,7 @@ using System.Collections.ObjectModel;
 using SolveTia.Sensors;
 using SolveTia.Sensors.VallatraCRN;
 using SolveTia.Sensors.Trames;
-using SolveTia.Sensors.Trames.Requests;
-using SolveTia.Sensors.Trames.Responses;
+using SolveTia.Resources.Strings;
 
 namespace SolveTia.ViewModels.CalibrationViewModels;
 

@@ -280,7 +280,6 @@ namespace SolveTia.ViewModels.CalibrationViewModels
             {
                 await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.Serialize((byte)MessageType.Sensor_Activate_Mode_Control));
                 InitSpectrum();
-                SpectrometryConformityVallatraOpViewModel.Instance.InitSpectrum();
                 ValidationText = AppRes.recalibrer_validation;
                 await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.Serialize((byte)MessageType.Sensor_Get_Param_Global));
                 return await Task.FromResult(true);

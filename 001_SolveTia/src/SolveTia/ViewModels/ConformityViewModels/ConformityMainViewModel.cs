@@ -2,6 +2,7 @@ using SolveTia.Sensors.VallatraLights.RDetect;
 using SolveTia.Utils.Helpers;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraLightsViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels;
+using SolveTia.ViewModels.CalibrationViewModels;
 
 namespace SolveTia.ViewModels.ConformityViewModels;
 
@@ -17,7 +18,7 @@ public class ConformityMainViewModel:BaseViewModel
         {
 
             AutotestConformityVallatraOpViewModel.Instance.ClearData();
-            SpectrometryConformityVallatraOpViewModel.Instance.ClearData();
+            SpectrometryViewModel.Instance.ClearData();
             await DosimetryConformityVallatraOpViewModel.Instance.ClearDatas();
         }
          if(!SensorsChecker.IsVallatraOp())

@@ -18,6 +18,7 @@ namespace SolveTia.ViewModels.DiagnosticNetworkViewModels
 
             using var stream = new MemoryStream();
             await PdfStream.CopyToAsync(stream);
+            stream.Position = 0;
             await SaveStreamService.Instance.SaveFile(stream, savePicker);
         }
     }

@@ -12,9 +12,7 @@ using System.Threading.Tasks;
 
 using SolveTia.Datas.DiagnosticNetworks;
 using SolveTia.Datas.WiFiAvailableNetworks;
-using SolveTia.Events;
 using SolveTia.Resources.Strings;
-using SolveTia.VallatraError;
 using SolveTia.VallatraWeb;
 using SolveTia.Services;
 using SolveTia.Views.DiagnosticNetworks;

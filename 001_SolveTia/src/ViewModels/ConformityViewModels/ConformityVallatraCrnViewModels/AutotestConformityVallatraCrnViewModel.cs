@@ -1,6 +1,5 @@
 using SolveTia.Datas.MeasuresDatas;
 using SolveTia.Views.ConformityViews.ConformityVallatraCrnViews;
-using SolveTia.Exports;
 using SolveTia.Sensors.VallatraCRN;
 using System.Collections.ObjectModel;
 using SolveTia.Sensors.Trames;

@@ -2,7 +2,6 @@ using SolveTia.Appli;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors;
 using SolveTia.Sensors.Trames;
-using SolveTia.Sensors.YACs;
 using SolveTia.Views.ConnectivityViews.ConnectivityVallatraCrnViews;
 
 namespace SolveTia.ViewModels.ConnectivityViewModels.ConnectivityVallatraCrnViewModels

@@ -3,7 +3,6 @@ using SolveTia.Resources.Strings;
 using SolveTia.Sensors;
 using SolveTia.Sensors.VallatraCRN;
 using SolveTia.Sensors.Trames;
-using SolveTia.Sensors.YACs;
 using SolveTia.Views.ConnectivityViews.ConnectivityVallatraCrnViews;
 using Syncfusion.Maui.Buttons;
 using System.Collections.ObjectModel;

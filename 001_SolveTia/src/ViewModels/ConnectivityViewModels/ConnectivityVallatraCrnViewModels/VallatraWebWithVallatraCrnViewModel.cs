@@ -6,7 +6,6 @@ using SolveTia.Security;
 using SolveTia.Sensors;
 using SolveTia.Sensors.VallatraCRN;
 using SolveTia.Sensors.Trames;
-using SolveTia.Sensors.YACs;
 using SolveTia.Views.ConnectivityViews.ConnectivityVallatraCrnViews;
 using System;
 

@@ -1,6 +1,7 @@
 using SolveTia.Resources.Strings;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels;
 using Syncfusion.Maui.Charts;
+using SolveTia.ViewModels.CalibrationViewModels;
 
 
 namespace SolveTia.Views.ConformityViews.ConformityVallatraOpViews;
@@ -19,7 +20,7 @@ public partial class SpectrometryConformityVallatraOpView : ContentView
 
         if (Sensors.VallatraOp.VallatraOpModel.Instance != null)
         {
-            this.BindingContext = SpectrometryConformityVallatraOpViewModel.Instance;
+            this.BindingContext = SpectrometryViewModel.Instance;
         }
     }
 
@@ -31,7 +32,7 @@ public partial class SpectrometryConformityVallatraOpView : ContentView
     {
         var picker = (Picker)sender;
 
-        SpectrometryConformityVallatraOpViewModel.Instance.SuggestEnergySwitchIsotope(picker.SelectedIndex);
+        SpectrometryViewModel.Instance.SuggestEnergySwitchIsotope(picker.SelectedIndex);
 
     }
 
@@ -44,22 +45,22 @@ public partial class SpectrometryConformityVallatraOpView : ContentView
     {
         if (EntryEnergieMinimum.IsFocused)
         {
-            SpectrometryConformityVallatraOpViewModel.Instance.GrapheSpectreMinimumValueSelectionChanged(chartSelectionChangedEventArgs.NewIndexes.First());
+            SpectrometryViewModel.Instance.GrapheSpectreMinimumValueSelectionChanged(chartSelectionChangedEventArgs.NewIndexes.First());
         }
 
         else if(EntryEnergieMaximum.IsFocused)
         {
-            SpectrometryConformityVallatraOpViewModel.Instance.GrapheSpectreMaximumValueSelectionChanged(chartSelectionChangedEventArgs.NewIndexes.First());
+            SpectrometryViewModel.Instance.GrapheSpectreMaximumValueSelectionChanged(chartSelectionChangedEventArgs.NewIndexes.First());
         }
         else
         {
-            SpectrometryConformityVallatraOpViewModel.Instance.GrapheSpectreEnergyValueSelectionChanged(chartSelectionChangedEventArgs.NewIndexes.First());
+            SpectrometryViewModel.Instance.GrapheSpectreEnergyValueSelectionChanged(chartSelectionChangedEventArgs.NewIndexes.First());
         }
     }
 
     private void ResetButton_Clicked(object sender, EventArgs e)
     {
-        SpectrometryConformityVallatraOpViewModel.Instance.InitSpectrum();
+        SpectrometryViewModel.Instance.InitSpectrum();
         zoom.Reset();
     }
 
@@ -95,7 +96,7 @@ public partial class SpectrometryConformityVallatraOpView : ContentView
     {
         this.EntryEnergieMaximum.Unfocus();
         this.EntryEnergieMinimum.Unfocus();
-        SpectrometryConformityVallatraOpViewModel.Instance.CalculateGaussian();
+        SpectrometryViewModel.Instance.CalculateGaussian();
     }
 
 

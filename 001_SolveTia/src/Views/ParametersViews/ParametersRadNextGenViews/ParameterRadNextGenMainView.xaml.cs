@@ -1,7 +1,4 @@
 using SolveTia.Utils.Helpers;
-using SolveTia.Views.ParametersViews.ParametersDbbViews.Boxes;
-using SolveTia.Views.ParametersViews.ParametersDbbViews.Global;
-using SolveTia.Views.ParametersViews.ParametersDbbViews.Operator;
 using SolveTia.Views.ParametersViews.ParametersVallatraBoxOldViews;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Converters;

@@ -1,10 +1,7 @@
 using Microsoft.Maui.Graphics.Converters;
-using SolveTia.Language;
 using SolveTia.Resources.Strings;
-using SolveTia.Sensors.Serialport;
 using SolveTia.Sensors.Trames;
 using SolveTia.Utils;
-using SolveTia.Utils.Constants;
 
 namespace SolveTia.Views.ParametersViews.ParametersRadNextGenViews;
 public partial class UpdateRadNextGenView : ContentView

@@ -1,6 +1,5 @@
 using SolveTia.Utils.Helpers;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxViewModels;
-using SolveTia.ViewModels.StopsTables;
 
 namespace SolveTia.Views.ParametersViews.ParametersVallatraBoxViews;
 public partial class ParameterVallatraBoxMainView : ScrollView

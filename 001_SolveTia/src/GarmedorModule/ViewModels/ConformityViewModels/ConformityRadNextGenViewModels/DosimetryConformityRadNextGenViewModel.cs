@@ -5,8 +5,6 @@ using SolveTia.Datas.MeasuresDatas;
 using SolveTia.Extensions;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors;
-using SolveTia.Sensors.PrepareDataSensor;
-using SolveTia.ViewModels.DosimetryViewModels;
 using SolveTia.Views.ConformityViews.ConformityRadNextGenViews;
 
 namespace SolveTia.ViewModels.ConformityViewModels.ConformityRadNextGenViewModels;

@@ -12,32 +12,32 @@ namespace SolveTia.Datas.Networks
         public static readonly string PwdTooShortError = AppRes.password_short;
         public static readonly string PwdTooLongError = AppRes.password_long;
 
-        public static Tuple<bool, string> VerifyIfSsidCanBeAddToTheList(string ssid)
+        public static (bool hasError, string strings) VerifyIfSsidCanBeAddToTheList(string ssid)
         {
             if (string.IsNullOrEmpty(ssid))
             {
-                return new Tuple<bool, string>(true, SsidEmptyError);
+                return (true, SsidEmptyError);
             }
             else if (WifiNetwork.Select().Any(e => e.SSID == ssid))
             {
-                return new Tuple<bool, string>(true, SsidAlreadyExistError);
+                return (true, SsidAlreadyExistError);
             }
-            return new Tuple<bool, string>(false, "");
+            return (false, "");
         }
-        public static Tuple<bool, string> VerifyIfPwdCanBeAddToTheList(string password)
+        public static (bool hasError, string strings) VerifyIfPwdCanBeAddToTheList(string password)
         {
             if (password != null)
             {
                 if (password.Length is < 8 and > 0)
                 {
-                    return new Tuple<bool, string>(true, PwdTooShortError);
+                    return (true, PwdTooShortError);
                 }
                 else if (password.Length > 64)
                 {
-                    return new Tuple<bool, string>(true, PwdTooLongError);
+                    return (true, PwdTooLongError);
                 }
             }
-            return new Tuple<bool, string>(false, "");
+            return (false, "");
         }
     }
 }

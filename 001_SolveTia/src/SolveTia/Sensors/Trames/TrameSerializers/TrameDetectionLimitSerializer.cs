@@ -1,4 +1,3 @@
-using SolveTia.Sensors.VallatraLight;
 using SolveTia.Sensors.Trames.TrameReceived;
 using SolveTia.Sensors.Trames.TrameTypes;
 using SolveTia.Utils.Converters.TypesConverters;

@@ -1,6 +1,4 @@
 using SolveTia.VallatraWeb.VallatraWebResponses;
-using SolveTia.VallatraWeb.VallatraWebSensitiveDatas;
-using SolveTia.VallatraWeb.VallatraWebSensitiveDatas.ItemDescriptions;
 using SolveTia.Sensors.Trames.TrameTypes;
 using SolveTia.Utils.Converters.TypesConverters;
 using System;

@@ -1,5 +1,4 @@
 using SolveTia.Datas.Networks;
-using SolveTia.DB;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors.VallatraBox;
 using SolveTia.Sensors.Trames;
@@ -8,7 +7,6 @@ using SolveTia.Views.ConnectivityViews.ConnectivityVallatraBoxViews.Connectivity
 using SolveTia.ViewModels.ConnectivityViewModels.ConnectivityPopUpViewModels;
 using System.Collections.ObjectModel;
 using Syncfusion.Maui.Buttons;
-using SolveTia.Views.LicencesViews.VallatraWebDashBoard;
 
 namespace SolveTia.ViewModels.ConnectivityViewModels.ConnectivityVallatraBoxViewModels;
 

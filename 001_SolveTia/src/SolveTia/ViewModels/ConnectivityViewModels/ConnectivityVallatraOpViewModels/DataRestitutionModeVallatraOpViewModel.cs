@@ -3,7 +3,6 @@ using SolveTia.Appli;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors.VallatraOp;
 using SolveTia.Sensors.Trames;
-using SolveTia.Sensors.Trames.TrameResponses;
 using SolveTia.Sensors.Trames.TrameSerializers;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModels;
 

@@ -2,7 +2,6 @@ using SolveTia.Datas.Networks;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors.VallatraOp;
 using SolveTia.Sensors.Trames;
-using SolveTia.Sensors.Trames.TrameResponses;
 using SolveTia.Sensors.Trames.TrameSerializers;
 using SolveTia.Views.ConnectivityViews.ConnectivityVallatraOpViews;
 using Syncfusion.Maui.DataSource.Extensions;

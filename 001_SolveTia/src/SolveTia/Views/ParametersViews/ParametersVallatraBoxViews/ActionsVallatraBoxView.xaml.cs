@@ -1,12 +1,7 @@
-using SolveTia.SerialPorts.SensorLedMessagePort;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxViewModels;
-using SolveTia.SerialPorts.DataToSend;
 using SolveTia.Components.Buttons;
 using SolveTia.Components.Cards;
-using SolveTia.Enums;
 using SolveTia.Utils.Helpers;
-using SolveTia.Components.AlertComponents;
-using SolveTia.SerialPorts.Utils;
 
 using AppRes = SolveTia.Resources.Strings.AppRes;
 

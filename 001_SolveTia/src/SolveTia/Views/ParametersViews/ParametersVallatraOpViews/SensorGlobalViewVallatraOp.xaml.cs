@@ -1,5 +1,4 @@
 using SolveTia.Appli;
-using SolveTia.Enums;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModels;
 using System.Runtime.CompilerServices;
 

@@ -1,5 +1,4 @@
 using SolveTia.Appli;
-using SolveTia.Components.Popups;
 using SolveTia.Resources.Strings;
 using SolveTia.Utils.Helpers;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels;

@@ -4,7 +4,6 @@ using SolveTia.Resources.Strings;
 using SolveTia.Sensors.VallatraLights.RDetect;
 using SolveTia.Sensors.VallatraLights.RLight;
 using SolveTia.Sensors.VallatraLights.RSocket;
-using SolveTia.Sensors.VallatraLights.SignalingBloc;
 using SolveTia.Sensors.VallatraLights.RUSB;
 using SolveTia.Sensors.Trames;
 using SolveTia.Sensors;

@@ -5,7 +5,6 @@ using SolveTia.Sensors.Trames;
 using System.Threading.Tasks;
 using SolveTia.Components.Dialogs;
 using SolveTia.Sensors.VallatraLights.RDetect;
-using SolveTia.Sensors.VallatraLights.SignalingBloc;
 using SolveTia.Sensors.VallatraLights.RLight;
 using SolveTia.Sensors.VallatraLights.RSocket;
 using SolveTia.Sensors.VallatraLights.RUSB;

@@ -5,7 +5,6 @@ using SolveTia.Sensors.VallatraLights.RDetect;
 using SolveTia.Sensors.VallatraLights.RLight;
 using SolveTia.Sensors.VallatraLights.RSocket;
 using SolveTia.Sensors.VallatraLights.RUSB;
-using SolveTia.Sensors.VallatraLights.SignalingBloc;
 using SolveTia.Sensors.Trames;
 using SolveTia.Sensors;
 using SolveTia.Utils.Helpers;

@@ -1,9 +1,7 @@
 using SolveTia.Sensors.Trames;
+using SolveTia.Resources.Strings;
 using SolveTia.Sensors.Trames.TrameSerializers;
-using SolveTia.Sensors.Trames.Responses;
 using System.Timers;
-using static SolveTia.Sensors.Trames.Requests.TramesRequests;
-using static SolveTia.Sensors.Trames.Responses.TramesResponses;
 using static SolveTia.ViewModels.CalibrationViewModels.AsservissementPopupViewModel;
 
 namespace SolveTia.ViewModels.ConformityViewModels.ConformityRadNextGenViewModels.ConformityRadNextGenPopupsViewModels;

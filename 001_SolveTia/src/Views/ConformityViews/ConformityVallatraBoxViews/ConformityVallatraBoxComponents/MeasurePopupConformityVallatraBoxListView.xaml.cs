@@ -1,6 +1,5 @@
 #nullable enable
 using SolveTia.Datas.MeasuresDatas;
-using SolveTia.Utils.OperatorMiddleware.RuntimeLog;
 using System;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;

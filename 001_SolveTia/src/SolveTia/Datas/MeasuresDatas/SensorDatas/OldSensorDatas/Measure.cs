@@ -14,6 +14,8 @@ public class Measure
 {
     public Guid Id { get; }
 
+    public int Sequence { get; }
+
     public bool IsVisibleCheckBox { get; set; }
 
     public string? Date { get; set; }
@@ -139,6 +141,7 @@ public class Measure
     public Measure(string datetime, int duration, double? theoricaldoserate, int sequence)
     {
         Id = Guid.NewGuid();
+        Sequence = sequence;
         StartTime = datetime;
         Duration = duration;
         _timer = duration;

@@ -229,11 +229,11 @@ namespace SolveTia.Sensors.Old
         /// </summary>
         /// <param name="array">Tableau d'octets en format hexadécimal</param>
         /// <returns>Vrai si la trame a bien été envoyée, faux si la trame à rencontrée une erreur</returns>
-        public async Task<bool> WriteOnDevice(byte[] array, bool ack = false, bool v1 = false)
+        public async Task<bool> WriteOnDevice(byte[] array, bool ack = false, bool writeOnActualReceiver = false)
         {
             if (GlobalSession.Instance.GlobalOldSensor.Equals(VallatraBoxOldModel.Instance))
-                return await VallatraBoxOldModel.Instance.UsbVallatraBoxOld.WriteVallatraBox(array, ack, v1);
-            return await StickModel.Instance.UsbStick.WriteStick(array, ack, v1);
+                return await VallatraBoxOldModel.Instance.UsbVallatraBoxOld.WriteVallatraBox(array, ack, writeOnActualReceiver);
+            return await StickModel.Instance.UsbStick.WriteStick(array, ack, writeOnActualReceiver);
         }
     }
 }

@@ -1,6 +1,5 @@
 using SolveTia.Resources.Strings;
 using SolveTia.Utils;
-using SolveTia.Utils.Resources.Strings.CSVStrings;
 using SolveTia.ViewModels;
 using System.Globalization;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using SolveTia.Connexion.Maui.ConnexionSetting;
 using SolveTia.ViewModels;
 using System.IO.Ports;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraStickViewModels;

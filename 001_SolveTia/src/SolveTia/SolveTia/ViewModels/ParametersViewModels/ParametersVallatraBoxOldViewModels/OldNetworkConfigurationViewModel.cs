@@ -1,11 +1,9 @@
 using System.Collections.ObjectModel;
 using Microsoft.Maui.Graphics;
 using SolveTia.Appli;
-using SolveTia.Appli.Globals;
 using SolveTia.Components.Dialogs;
 using SolveTia.Datas.Networks;
 using SolveTia.VallatraWeb;
-using SolveTia.Sensors.Services;
 using SolveTia.Sensors.Stick;
 using SolveTia.Views.ConnectivityViews.ConnectivityPopups;
 using Syncfusion.Maui.DataSource.Extensions;

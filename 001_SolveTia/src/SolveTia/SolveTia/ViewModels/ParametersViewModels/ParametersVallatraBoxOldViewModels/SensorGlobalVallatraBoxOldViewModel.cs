@@ -1,6 +1,5 @@
 using System.Globalization;
 using SolveTia.Appli;
-using SolveTia.Appli.Globals;
 using SolveTia.Resources.Strings;
 using SolveTia.Utils;
 using SolveTia.Utils.Helpers;

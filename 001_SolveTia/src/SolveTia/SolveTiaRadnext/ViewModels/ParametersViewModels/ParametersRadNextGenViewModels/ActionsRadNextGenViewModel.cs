@@ -1,4 +1,3 @@
-using SolveTia.Appli.Globals;
 using SolveTia.Components.Dialogs;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors.Trames;

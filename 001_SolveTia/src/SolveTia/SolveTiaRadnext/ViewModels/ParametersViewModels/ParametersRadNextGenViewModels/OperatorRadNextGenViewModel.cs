@@ -1,6 +1,4 @@
-using SolveTia.Appli.Globals;
 using SolveTia.Resources.Strings;
-using SolveTia.Sensors.Sensors.RadNextGen;
 using SolveTia.Sensors.Trames;
 
 namespace SolveTia.ViewModels.ParametersViewModels.ParametersRadNextGenViewModels

@@ -1,4 +1,3 @@
-using SolveTia.Sensors.Services;
 using SolveTia.Utils.Helpers;
 
 namespace SolveTia.ViewModels.ParametersViewModels.ParametersRadNextGenViewModels

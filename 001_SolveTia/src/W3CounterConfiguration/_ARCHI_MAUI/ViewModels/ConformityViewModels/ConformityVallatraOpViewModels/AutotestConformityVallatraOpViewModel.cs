@@ -273,7 +273,7 @@ namespace SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModel
                 return;
             }
 
-            if (SpectrometryConformityVallatraOpViewModel.Instance.EnergyValue > 0 && SpectrometryConformityVallatraOpViewModel.Instance.TheoricalValueEnergy > 0)
+            if (SpectrometryViewModel.Instance.EnergyValue > 0 && SpectrometryViewModel.Instance.TheoricalValueEnergy > 0)
             {
                 MeasureErrorLabel = "";
                 ShowPopupMeasure();
@@ -287,19 +287,19 @@ namespace SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModel
         /// Gets the theoretical energy value.
         /// </summary>
         public string TheoreticalEnergyValue
-            => AppRes.theoritical_value + " : " + SpectrometryConformityVallatraOpViewModel.Instance.TheoricalValueEnergy.FormatToString() + "keV";
+            => AppRes.theoritical_value + " : " + SpectrometryViewModel.Instance.TheoricalValueEnergy.FormatToString() + "keV";
 
         /// <summary>
         /// Gets the measured energy value.
         /// </summary>
         public string EnergyValue
-            => AppRes.energy_mesuree + " : " + SpectrometryConformityVallatraOpViewModel.Instance.EnergyValue.FormatToString() + "keV";
+            => AppRes.energy_mesuree + " : " + SpectrometryViewModel.Instance.EnergyValue.FormatToString() + "keV";
 
         /// <summary>
         /// Gets the energy error.
         /// </summary>
         public string EnergyError
-            => AppRes.error + " : " + (new PercentErrorConverter().Convert(SpectrometryConformityVallatraOpViewModel.Instance.Error));
+            => AppRes.error + " : " + (new PercentErrorConverter().Convert(SpectrometryViewModel.Instance.Error));
 
         /// <summary>
         /// Updates the theoretical value.
@@ -663,7 +663,7 @@ namespace SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModel
                 // Clear data
                 CheckListConformityVallatraOpPopUpViewModel.Instance.UncheckControls();
                 await DosimetryConformityVallatraOpViewModel.Instance.ClearDatas();
-                SpectrometryConformityVallatraOpViewModel.Instance.ClearData();
+                SpectrometryViewModel.Instance.ClearData();
                 Comments = "";
                 await Task.Delay(1000);
 

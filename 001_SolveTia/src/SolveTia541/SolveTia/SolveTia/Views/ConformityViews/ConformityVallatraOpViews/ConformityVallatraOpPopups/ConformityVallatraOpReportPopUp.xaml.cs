@@ -1,7 +1,5 @@
 using SolveTia.Datas.MeasuresDatas;
-using SolveTia.Datas.VallatraDevicesDatas;
 using SolveTia.Resources.Strings;
-using SolveTia.ViewModels.ConformityViewModels.ConformityNkViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels;
 using Syncfusion.Maui.Popup;
 using Button = Microsoft.Maui.Controls.Button;

@@ -24,7 +24,7 @@ public partial class CountRateConformityVallatraCrnView : ContentView
 
     public void MeasureFinished()
     {
-        ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.ButtonStartMeasurementTitle = Resources.Strings.AppRes.start_measurement;
+        ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.ButtonStartMeasurementTitle = SolveTia.Resources.Strings.AppRes.start_measurement;
     }
 
     private void StartStopMeasure(object sender, EventArgs e)
@@ -33,14 +33,14 @@ public partial class CountRateConformityVallatraCrnView : ContentView
         {
             StartStopButton = (Button)sender;
 
-            if (StartStopButton.Text == Resources.Strings.AppRes.start_measurement)
+            if (StartStopButton.Text == SolveTia.Resources.Strings.AppRes.start_measurement)
             {
-                ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.ButtonStartMeasurementTitle = Resources.Strings.AppRes.stop_measurement;
+                ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.ButtonStartMeasurementTitle = SolveTia.Resources.Strings.AppRes.stop_measurement;
                 ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.StartMesure();
             }
             else
             {
-                ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.ButtonStartMeasurementTitle = Resources.Strings.AppRes.start_measurement;
+                ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.ButtonStartMeasurementTitle = SolveTia.Resources.Strings.AppRes.start_measurement;
                 ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.CountRateConformityVallatraCrnViewModel.Instance.StopMesure();
             }
         }

@@ -168,7 +168,7 @@ namespace SolveTia.Components.Entries
 			if(ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.DosimetryConformityVallatraOpViewModel.Instance.MeasureDuration != 0)
 			{
                 this.NumericTextBox.Unfocus();
-                ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.DosimetryConformityVallatraOpViewModel.Instance.ButtonStartMeasurementTitle = Resources.Strings.AppRes.stop_measurement;
+                ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.DosimetryConformityVallatraOpViewModel.Instance.ButtonStartMeasurementTitle = SolveTia.Resources.Strings.AppRes.stop_measurement;
                 ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.DosimetryConformityVallatraOpViewModel.Instance.StartMesure();
 			}
             

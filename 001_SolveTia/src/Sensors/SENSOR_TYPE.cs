@@ -1,0 +1,7 @@
+namespace SolveTia.Sensors;
+
+public enum SENSOR_TYPE
+{
+    RIUMBOX = 3,
+    CRN = 18
+}

@@ -1,0 +1,20 @@
+// Stand-in for Microsoft.UI.Xaml.Controls.ContentDialog (WinUI 3): shown through the headless host as an alert with its close button.
+using Microsoft.Maui.Controls.Headless;
+
+namespace Microsoft.UI.Xaml.Controls
+{
+    public enum ContentDialogResult { None = 0, Primary = 1, Secondary = 2 }
+
+    public class ContentDialog
+    {
+        public object Title { get; set; }
+        public object Content { get; set; }
+        public string CloseButtonText { get; set; }
+
+        public async Task<ContentDialogResult> ShowAsync()
+        {
+            await HeadlessHost.DisplayAlert(Title?.ToString(), Content?.ToString(), null, CloseButtonText);
+            return ContentDialogResult.None;
+        }
+    }
+}

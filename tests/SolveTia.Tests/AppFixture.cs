@@ -1,0 +1,48 @@
+using System.Globalization;
+using Microsoft.Maui.Controls.Headless;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SolveTia.Tests;
+
+/// <summary>
+/// Starts the app once, as the headless platform head does, with its data in a temporary folder,
+/// and runs host commands (show, tap, type, pick, answer, wait) against it.
+/// </summary>
+public static class AppFixture
+{
+    public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "solvetia-tests-" + Environment.ProcessId);
+
+    private static readonly Lazy<bool> _started = new(() =>
+    {
+        Directory.CreateDirectory(DataDir);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataDir);
+        Environment.SetEnvironmentVariable("SOLVETIA_FILES_DIR", DataDir);
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("fr-FR");
+        HeadlessHost.Start(MauiProgram.CreateMauiApp);
+        return true;
+    });
+
+    /// <summary>Runs one host command and returns what it printed.</summary>
+    public static string Run(string command)
+    {
+        _ = _started.Value;
+        return HeadlessHost.Execute(command);
+    }
+}
+
+public static class Tree
+{
+    /// <summary>The texts of the labels under an element, in tree order.</summary>
+    public static List<string> Texts(Element root)
+    {
+        var texts = new List<string>();
+        void Walk(Element e)
+        {
+            if (e is Label { Text: { } text }) texts.Add(text);
+            foreach (var child in e.GetVisualChildren()) Walk(child);
+        }
+        Walk(root);
+        return texts;
+    }
+}
