@@ -65,7 +65,13 @@ public partial class MainPage : ContentPage
     /// </summary>
     private void ShowView(View view, SideBarButton button)
     {
-        SetButtonsAccordingSensor();
+        foreach (var other in SensorButtons.Append(DiagnosticNetworkButton).Append(ConnexionButton).Append(ProfilButton))
+        {
+            if (other.IsEnabled)
+            {
+                other.EnableButton();
+            }
+        }
         button.ActiveButton();
         MainFlexLayout.Content = view;
     }
@@ -114,6 +120,7 @@ public partial class MainPage : ContentPage
 
     public void GoParameterPage(object sender, EventArgs e)
     {
+        SetButtonsAccordingSensor();
         ParameterMainView.ParameterPage ??= GetSensorParameterView();
         if (ParameterMainView.ParameterPage is View view)
         {

@@ -64,6 +64,12 @@ namespace SolveTia.Sensors.Trames
 
                 GlobalSession.Instance.Sensor = tin.GetSensor();
 
+                // Première identification : la page de chargement laisse place aux paramètres du capteur
+                if (MainPage.GetInstance().MainFlexLayout.Content is Views.ConnectionViews.LoadingView)
+                {
+                    Device.BeginInvokeOnMainThread(() => { MainPage.GetInstance().GoParameterPage(null, null); });
+                }
+
             }
 
             else if (trame.Type == TRAME_TYPE.STATUT_TRAME)
