@@ -21,7 +21,7 @@ namespace Syncfusion.Maui.Popup
     }
 
     /// <summary>A popup: Show() opens it (its content is built from ContentTemplate once, under the popup's BindingContext), Dismiss() closes it.</summary>
-    [ContentProperty(nameof(ContentTemplate))]
+    [ContentProperty(nameof(PopupStyle))] // UpdateSensorPopUp.xaml puts its PopupStyle as the popup's content
     public class SfPopup : View
     {
         public static readonly BindableProperty IsOpenProperty = BP.Create<SfPopup, bool>(nameof(IsOpen), false, BindingMode.TwoWay,
