@@ -8,6 +8,9 @@ namespace Microsoft.Maui
 {
     /// <summary>Marker for what a MAUI layout holds.</summary>
     public interface IView { }
+
+    /// <summary>A view that shows a text (Label).</summary>
+    public interface IText { string Text { get; } }
 }
 
 namespace Microsoft.Maui.Controls.Internals
@@ -185,7 +188,10 @@ namespace Microsoft.Maui.Controls
         public double Y => 0;
         public Rect Bounds => new(0, 0, Width, Height);
         public event EventHandler SizeChanged;
-        static void SizeRequestChanged(BindableObject b, object o, object n) => ((VisualElement)b).SizeChanged?.Invoke(b, EventArgs.Empty);
+        static void SizeRequestChanged(BindableObject b, object o, object n) { var v = (VisualElement)b; v.OnSizeAllocated(v.Width, v.Height); v.SizeChanged?.Invoke(b, EventArgs.Empty); }
+        protected virtual void OnSizeAllocated(double width, double height) { }
+        public double AnchorX { get; set; } = 0.5;
+        public double AnchorY { get; set; } = 0.5;
 
         ResourceDictionary resources;
         public ResourceDictionary Resources { get => resources ??= new ResourceDictionary(); set => resources = value; }

@@ -76,3 +76,9 @@ namespace Syncfusion.Maui.Cards
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
     }
 }
+
+namespace Syncfusion.Maui.Core.Internals
+{
+    /// <summary>Stand-in for Syncfusion.Maui.Core.Internals.KeyEventArgs (a key event of Syncfusion's keyboard listeners); the PdfViewer's list-box field only passes it on.</summary>
+    public class KeyEventArgs : EventArgs { }
+}

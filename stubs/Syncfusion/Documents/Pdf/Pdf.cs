@@ -99,6 +99,7 @@ namespace Syncfusion.Pdf.Graphics
     public abstract class PdfFont
     {
         internal XFont XFont { get; }
+        public float Size => (float)XFont.Size;
         private protected PdfFont(string family, float size) { DejaVuFontResolver.Install(); XFont = new XFont(family, size); }
     }
 
@@ -112,8 +113,11 @@ namespace Syncfusion.Pdf.Graphics
         public byte R { get; }
         public byte G { get; }
         public byte B { get; }
-        public PdfColor(byte r, byte g, byte b) { R = r; G = g; B = b; }
+        public byte A { get; }
+        public PdfColor(byte r, byte g, byte b) { R = r; G = g; B = b; A = 255; }
     }
+
+    public class PdfPen { public PdfColor Color { get; set; } }
 
     public class PdfBrush
     {
