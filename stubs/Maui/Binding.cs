@@ -83,7 +83,9 @@ namespace Microsoft.Maui.Controls
                     if (v == null && Binding.TargetNullValue != null) v = Binding.TargetNullValue;
                     if (Binding.StringFormat != null && v != null) v = string.Format(CultureInfo.CurrentCulture, Binding.StringFormat, v);
                 }
-                if (BindableObject.TryConvertTo(v, property.ReturnType, out var converted))
+                // As MAUI: null cannot go to a non-nullable value type; the target keeps its value.
+                bool nullToValueType = v == null && property.ReturnType.IsValueType && Nullable.GetUnderlyingType(property.ReturnType) == null;
+                if (!nullToValueType && BindableObject.TryConvertTo(v, property.ReturnType, out var converted))
                     target.SetValueCore(property, converted, fromBinding: true);
                 if (Mode == BindingMode.OneTime) Unsubscribe();
             }
