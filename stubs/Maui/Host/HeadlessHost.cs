@@ -298,6 +298,7 @@ public static class HeadlessHost
         if (NameOf(e) is { } n) s += " #" + n;
         if (TextOf(e) is { } t) s += " \"" + t.Replace("\n", "\\n").Replace("\r", "") + "\"";
         if (Hint(e) is { } h) s += " (" + h + ")";
+        if (Get(e, "HasError") is true && Get(e, "ErrorText") is string { Length: > 0 } err) s += " !" + err; // the error line under an input
         if (Prop(e, "IsChecked") is { } pc && IsBool(pc.PropertyType)) s += Get(e, "IsChecked") is true ? " [x]" : " [ ]";
         foreach (var toggle in new[] { "IsToggled", "IsOn" })
             if (Prop(e, toggle) is { } pt && IsBool(pt.PropertyType)) s += Get(e, toggle) is true ? " [on]" : " [off]";
@@ -358,6 +359,8 @@ public static class HeadlessHost
         foreach (var p in ps) CollectNames(p);
         if (CurrentPage is { } page) CollectNames(page);
         var all = Visible();
+        var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(.+)\[(\d+)\]$"); // target[N]: the N-th of several matches (rows of a list)
+        if (nth.Success) target = nth.Groups[1].Value;
         var t = target.StartsWith('#') && target.Length > 1 ? target[1..] : target;
         var passes = new Func<Element, bool>[]
         {
@@ -370,6 +373,7 @@ public static class HeadlessHost
         foreach (var pass in passes)
         {
             var hits = all.Where(pass).ToList();
+            if (nth.Success) { if (int.Parse(nth.Groups[2].Value) < hits.Count) return hits[int.Parse(nth.Groups[2].Value)]; continue; }
             foreach (var h in hits) if (resolve(h) != null) return h;
             if (hits.Count > 0) return hits[0];
         }
@@ -469,7 +473,7 @@ public static class HeadlessHost
     {
         static Element Resolve(Element e) =>
             StrongInput(e) && ValueProp(e) != null ? e
-            : Descendant(e, x => StrongInput(x) && ValueProp(x) != null) ?? (ValueProp(e) != null ? e : null);
+            : Descendant(e, x => StrongInput(x) && ValueProp(x) != null) ?? (ValueProp(e) != null && e is not Label ? e : null); // a label takes no typing
         var found = Find(target, Resolve);
         if (found == null) { Print("no such element: " + target); return; }
         var el = Resolve(found);
