@@ -116,7 +116,8 @@ namespace SolveTia.Sensors.VallatraOp
                 if (tabrem.Count(t => t == '\0') >= 1)
                 {
                     int index = tabrem.ToList().FindIndex(t => t == '\0');
-                    if (tabrem.Skip(index).ToArray().Length > 1)
+                    if (tab[1] == 2) index = tabrem.ToList().FindIndex(index + 1, t => t == '\0'); // protocole 2 : le nombre de réseaux suit le NTP
+                    if (index >= 0 && tabrem.Skip(index).ToArray().Length > 1)
                     {
                         int iter = Convert.ToInt32(tabrem[index + 1]);
                         if (tabrem.Count(t => t == '\0') >= iter + 1)
