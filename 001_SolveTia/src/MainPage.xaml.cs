@@ -142,9 +142,10 @@ public partial class MainPage : ContentPage
 
     private void GoConnectivityPage(object sender, EventArgs e)
     {
-        if (SensorsChecker.IsVallatraOp()) ShowView(ConnectivityVallatraOpMainView.Instance, ConnectivityButton);
-        else if (SensorsChecker.IsVallatraBox()) ShowView(ConnectivityVallatraBoxMainView.Instance, ConnectivityButton);
-        else if (SensorsChecker.IsVallatraCrn()) ShowView(ConnectivityVallatraCrnMainView.Instance, ConnectivityButton);
+        // Les vues de connectivité se mettent à jour avec la dernière identification du capteur
+        if (SensorsChecker.IsVallatraOp()) { ConnectivityVallatraOpMainView.Instance.SetVisibilityViews(); ConnectivityVallatraOpMainView.Instance.UpdateAll(); ShowView(ConnectivityVallatraOpMainView.Instance, ConnectivityButton); }
+        else if (SensorsChecker.IsVallatraBox()) { ConnectivityVallatraBoxMainView.Instance.UpdateAll(); ShowView(ConnectivityVallatraBoxMainView.Instance, ConnectivityButton); }
+        else if (SensorsChecker.IsVallatraCrn()) { ConnectivityVallatraCrnMainView.Instance.UpdateAll(); ShowView(ConnectivityVallatraCrnMainView.Instance, ConnectivityButton); }
     }
 
     private void GoCalibrationPage(object sender, EventArgs e)

@@ -65,6 +65,7 @@ public partial class AdditionalOptionsConnectivityVallatraBoxView : ContentView
 
     private void InputView_OnTextChanged(object sender, TextChangedEventArgs e)
     {
+        AdditionalOptionsConnectivityVallatraBoxViewModel.Instance.NtpValue = e.NewTextValue; // TextChanged précède la mise à jour de la liaison
         AdditionalOptionsConnectivityVallatraBoxViewModel.Instance.ActivateButtonNtpSend();
     }
 }

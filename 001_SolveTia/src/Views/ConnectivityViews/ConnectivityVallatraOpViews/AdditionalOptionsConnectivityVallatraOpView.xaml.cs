@@ -24,6 +24,7 @@ public partial class AdditionalOptionsConnectivityVallatraOpView : ContentView
 
     private void InputView_OnTextChanged(object sender, TextChangedEventArgs e)
     {
+        AdditionalOptionsConnectivityVallatraOpViewModel.Instance.NtpValue = e.NewTextValue; // TextChanged précède la mise à jour de la liaison
         AdditionalOptionsConnectivityVallatraOpViewModel.Instance.ActivateButtonNtpSend();
     }
 }

@@ -58,6 +58,7 @@ public partial class AdditionalOptionsConnectivityVallatraCrnView : ContentView
 
     private void InputView_OnTextChanged(object sender, TextChangedEventArgs e)
     {
+        AdditionalOptionsConnectivityVallatraCrnViewModel.Instance.NtpValue = e.NewTextValue; // TextChanged précède la mise à jour de la liaison
         AdditionalOptionsConnectivityVallatraCrnViewModel.Instance.ActivateButtonNtpSend();
     }
 }
