@@ -229,6 +229,7 @@ public sealed class NewSensor : SimDevice
                 return;
             case 0xFA:
                 Later(1000, () => { if (FailSelfTest) Port.Send([0xFB, 3, SelfTestFailCode]); else Ok(0xFA); });
+                Later(1200, () => Port.Send((FailSelfTest ? "E selftest: failed, code " + SelfTestFailCode.ToString("X2") : "I selftest: ok") + "\n"));
                 return;
         }
         if (RefuseWrites) { NotOk(op, 3, r); return; }

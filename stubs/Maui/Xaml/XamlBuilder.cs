@@ -454,8 +454,10 @@ namespace Microsoft.Maui.Controls.Xaml
                 {
                     if (node is XElement c) { var v = Build(c); if (v != Skip) values.Add((v, c)); }
                     else if (node is XText t && !string.IsNullOrWhiteSpace(t.Value)) values.Add((t.Value.Trim(), pe));
+                    // Each resource is in the dictionary before the next is read (a style may refer to a converter above it).
+                    if (name == "Resources" && values.Count > 0) { Assign(obj, pe, name, values, ownerType); values.Clear(); }
                 }
-                Assign(obj, pe, name, values, ownerType);
+                if (name != "Resources" || values.Count > 0) Assign(obj, pe, name, values, ownerType);
             }
             finally { setterTarget = saved; }
         }

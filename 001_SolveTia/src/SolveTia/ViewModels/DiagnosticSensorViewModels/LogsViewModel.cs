@@ -42,7 +42,7 @@ namespace SolveTia.ViewModels.DiagnosticSensorViewModels
         {
             try
             {
-                LogListe = GlobalSession.Instance.Sensor.LogsList;
+                LogListe = GlobalSession.Instance.Sensor.LogsList.ToList(); // copie : la vue voit une nouvelle liste à chaque log
                 LogsText += " > " + LogListe?.Last();
             }
             catch (Exception) { }
