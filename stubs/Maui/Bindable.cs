@@ -140,9 +140,9 @@ namespace Microsoft.Maui.Controls
             }
             slot.Value = value; slot.IsSet = true;
             if (same) return;
+            if (!fromBinding && slot.Binding != null) slot.Binding.WriteBack(value); // as MAUI: the source first, then the change events
             property.PropertyChanged?.Invoke(this, old, value);
             OnPropertyChanged(property.PropertyName);
-            if (!fromBinding && slot.Binding != null) slot.Binding.WriteBack(value);
         }
 
         public void ClearValue(BindableProperty property)

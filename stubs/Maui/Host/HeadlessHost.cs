@@ -298,6 +298,7 @@ public static class HeadlessHost
         if (NameOf(e) is { } n) s += " #" + n;
         if (TextOf(e) is { } t) s += " \"" + t.Replace("\n", "\\n").Replace("\r", "") + "\"";
         if (Hint(e) is { } h) s += " (" + h + ")";
+        if (Get(e, "HasError") is true && Get(e, "ErrorText") is string { Length: > 0 } err) s += " [error: " + err + "]";
         if (Prop(e, "IsChecked") is { } pc && IsBool(pc.PropertyType)) s += Get(e, "IsChecked") is true ? " [x]" : " [ ]";
         foreach (var toggle in new[] { "IsToggled", "IsOn" })
             if (Prop(e, toggle) is { } pt && IsBool(pt.PropertyType)) s += Get(e, toggle) is true ? " [on]" : " [off]";
