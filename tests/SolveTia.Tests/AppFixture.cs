@@ -11,11 +11,13 @@ namespace SolveTia.Tests;
 /// </summary>
 public static class AppFixture
 {
-    public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "solvetia-tests-" + Environment.ProcessId);
+    private static readonly string _dataDir = Path.Combine(Path.GetTempPath(), "solvetia-tests-" + Environment.ProcessId);
+
+    /// <summary>The app's data folder (XDG_DATA_HOME) and the save picker's folder.</summary>
+    public static string DataDir => Directory.CreateDirectory(_dataDir).FullName;
 
     private static readonly Lazy<bool> _started = new(() =>
     {
-        Directory.CreateDirectory(DataDir);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataDir);
         Environment.SetEnvironmentVariable("SOLVETIA_FILES_DIR", DataDir);
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("fr-FR");
