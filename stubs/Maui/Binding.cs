@@ -83,6 +83,7 @@ namespace Microsoft.Maui.Controls
                     if (v == null && Binding.TargetNullValue != null) v = Binding.TargetNullValue;
                     if (Binding.StringFormat != null && v != null) v = string.Format(CultureInfo.CurrentCulture, Binding.StringFormat, v);
                 }
+                if (v == null && property.ReturnType.IsValueType && Nullable.GetUnderlyingType(property.ReturnType) == null) return; // as MAUI: null does not convert to a value type, the target keeps its value
                 if (BindableObject.TryConvertTo(v, property.ReturnType, out var converted))
                     target.SetValueCore(property, converted, fromBinding: true);
                 if (Mode == BindingMode.OneTime) Unsubscribe();

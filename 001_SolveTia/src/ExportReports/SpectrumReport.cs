@@ -24,6 +24,7 @@ namespace SolveTia.ExportReports
 
 			var ms = new MemoryStream();
 			workbook.SaveAs(ms);
+			ms.Position = 0;
 
 			await SaveStreamService.Instance.SaveSpectrumFile(ms);
 		}

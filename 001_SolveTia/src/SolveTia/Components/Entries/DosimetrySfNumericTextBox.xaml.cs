@@ -7,7 +7,8 @@ public partial class DosimetrySfNumericTextBox : Frame
     public static readonly BindableProperty ValueProperty = BindableProperty.Create(
         propertyName: "Value",
         returnType: typeof(double),
-        declaringType: typeof(DosimetryViewModel));
+        declaringType: typeof(DosimetryViewModel),
+        defaultBindingMode: BindingMode.TwoWay);
 
 
     public static readonly BindableProperty BoolProperty = BindableProperty.Create(
