@@ -154,18 +154,20 @@ public class CalibrationTests
         Assert.Equal(table.Select(v => v.ToString(Fr)), Enumerable.Range(1, 501).Select(i => ws.Cell($"A{i}").GetString()));
     }
 
-    [Fact]
-    public void J24_old_VallatraBox_calibration_writes_its_factor_and_reports_to_xlsx_and_pdf()
+    [Theory]
+    [InlineData("box-old", "VallatraBox (GM)", 5)]
+    [InlineData("stick", "VallatraStick", 8)]
+    public void J24_old_sensor_calibration_writes_its_factor_and_reports_to_xlsx_and_pdf(string model, string card, double connect)
     {
-        using var s = SensorSession.Connect("box-old", "VallatraBox (GM)", 5);
+        using var s = SensorSession.Connect(model, card, connect);
+        (double Factor, int Date) Device() => s.Sim.Device switch { OldBox b => (b.Factor, b.LastCal), Stick k => (k.Factor, k.CalibrationDate ?? 0), _ => default };
         var vm = DosimetryViewModel.Instance;
         var m = MeasureFor(() => { vm.ListOfMeasures.Clear(); vm.TheoricalDoserate = 0.5; vm.MeasureDuration = 3; vm.StartMesure(); });
         On(() => vm.SuggestCalibrationFactor());
         Assert.Equal(Math.Round(0.5 * 1 / m.AverageDoseRate, 4), vm.NewCalibrationFactor);
         var factor = vm.NewCalibrationFactor.Value;
         Recalibrate(vm);
-        var box = (OldBox)s.Sim.Device;
-        Assert.Equal(factor, box.Factor, 4);
+        Assert.Equal(factor, Device().Factor, 4);
         Assert.Equal(factor, vm.ActualCalibrationFactor.Value, 4);
 
         m.Selected = true;
@@ -176,7 +178,7 @@ public class CalibrationTests
         var cells = ws.CellsUsed().Select(c => c.GetString()).ToList();
         Assert.Contains(serial, cells);
         Assert.Contains(cells, c => c.StartsWith(dose));
-        Assert.NotEqual(0, box.LastCal);
+        Assert.NotEqual(0, Device().Date);
 
         using var pdf = PdfDocument.Open(Answer(() => DatasViewModel.Instance.ExportCalibration_ClickedAsync(true), "j24.pdf"));
         var text = string.Concat(pdf.GetPages().Select(p => p.Text));

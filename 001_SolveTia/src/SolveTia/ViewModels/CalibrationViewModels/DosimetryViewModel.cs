@@ -296,7 +296,7 @@ namespace SolveTia.ViewModels.CalibrationViewModels
             }
             else if(SensorsChecker.IsVallatraStick())
             {
-                var factor = NewCalibrationFactor * 10000;
+                var factor = Math.Round((double)NewCalibrationFactor * 10000);
                 var trame = $"CAL:{factor.ToString().PadLeft(8, '0')}";
 
                 await GlobalSession.Instance.GlobalOldSensor.WriteOnDevice(Encoding.ASCII.GetBytes(trame), writeOnActualReceiver: false);
