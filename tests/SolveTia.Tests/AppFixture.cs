@@ -25,6 +25,15 @@ public static class AppFixture
         return true;
     });
 
+    /// <summary>Lets the app run until `show` prints the text (at most the given seconds); returns the last screen.</summary>
+    public static string WaitFor(string text, double seconds = 15)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        string shown;
+        while (!(shown = Run("show")).Contains(text) && DateTime.UtcNow < end) Run("wait 0.5");
+        return shown;
+    }
+
     /// <summary>Runs one host command and returns what it printed.</summary>
     public static string Run(string command)
     {

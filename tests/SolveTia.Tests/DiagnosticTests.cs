@@ -96,8 +96,7 @@ public class DiagnosticTests
             AppFixture.Run("type ServerEntry " + Alive.Value);
             AppFixture.Run("type NtpEntry 127.0.0.1");
             AppFixture.Run("tap StartDiagnosticButton");
-            AppFixture.Run("wait 2");
-            var shown = AppFixture.Run("show");
+            var shown = AppFixture.WaitFor($"#ConclusionLabel \"{conclusion}\"");
             Assert.Contains($"#ConclusionLabel \"{conclusion}\"", shown);
             Assert.Contains("OK : " + Alive.Value + "/api/alive port 80", shown);
 
