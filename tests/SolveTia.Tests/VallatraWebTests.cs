@@ -257,10 +257,10 @@ public class VallatraWebTests : IClassFixture<VallatraWebServer>
     {
         var file = LicenceFile(_url, PublicKey(RandomNumberGenerator.GetBytes(32)));
         using var s = SensorSession.Connect("box-old", "\"VallatraBox (GM)\"", 5);
+        AppFixture.WaitFor("Appairage plateforme");
         AppFixture.Run("tap Appairage plateforme");
         AppFixture.Run("answer " + file);
-        AppFixture.Run("wait 1");
-        Assert.Contains("L'appairage avec la plateforme VallatraWeb a échoué.", AppFixture.Run("show"));
+        Assert.Contains("L'appairage avec la plateforme VallatraWeb a échoué.", AppFixture.WaitFor("L'appairage avec la plateforme VallatraWeb a échoué."));
         var box = (OldBox)s.Sim.Device;
         Assert.Equal("", box.ZeroKey);
         Assert.Equal("", box.WebApp);
