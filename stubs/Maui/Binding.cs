@@ -189,7 +189,11 @@ namespace Microsoft.Maui.Controls
             {
                 var pi = FindProperty(leafOwner.GetType(), leafName);
                 if (pi == null || !pi.CanWrite || pi.SetMethod?.IsPublic != true) return;
+                value = target.GetValue(property); // as MAUI: the target's value as it is now (a handler may have changed it meanwhile)
                 if (b?.Converter != null) value = b.Converter.ConvertBack(value, pi.PropertyType, b.ConverterParameter, CultureInfo.CurrentCulture);
+                // as MAUI: a text goes back to a number in the current culture ("1,5" in French)
+                if (value is string s && s.Length > 0 && Type.GetTypeCode(Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType) is >= TypeCode.SByte and <= TypeCode.Decimal)
+                    try { value = System.Convert.ChangeType(s, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType, CultureInfo.CurrentCulture); } catch (Exception e) when (e is FormatException or OverflowException) { return; }
                 if (ReferenceEquals(value, Controls.Binding.DoNothing) || !BindableObject.TryConvertTo(value, pi.PropertyType, out var v)) return;
                 pi.SetValue(leafOwner, v);
             }

@@ -11,7 +11,7 @@ namespace SolveTia.Components.Entries;
 public partial class AlertThresholdSfNumericTextBox : Frame
 {
 	public static readonly BindableProperty EntryValueProperty =
-		BindableProperty.Create(nameof(EntryValue), typeof(float), typeof(ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewModels.AlertThresholdRiumboxOldViewModel));
+		BindableProperty.Create(nameof(EntryValue), typeof(float), typeof(ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewModels.AlertThresholdRiumboxOldViewModel), defaultBindingMode: BindingMode.TwoWay);
 
 	public static readonly BindableProperty BoolProperty =
 		BindableProperty.Create(nameof(Activate), typeof(bool), typeof(ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewModels.AlertThresholdRiumboxOldViewModel));
@@ -60,7 +60,8 @@ public partial class AlertThresholdSfNumericTextBox : Frame
 				NumericTextBox.Text = NumericTextBox.Text.Replace('.', ',');
 			}
 
-			ValueChange?.Invoke(this, e);
+			// Vérification une fois la valeur transmise au view model par la liaison
+			Device.BeginInvokeOnMainThread(() => ValueChange?.Invoke(this, e));
 		}
 		else
 		{

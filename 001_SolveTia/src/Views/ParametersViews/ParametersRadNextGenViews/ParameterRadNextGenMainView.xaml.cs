@@ -15,6 +15,7 @@ namespace SolveTia.Views.ParametersViews.ParametersRadNextGenViews
             InitializeComponent();
             AdaptDesign(Application.Current!.MainPage!.Width);
             BindingContext = ViewModels.ParametersViewModels.ParametersRadNextGenViewModels.ParameterRadNextGenViewModel.Instance;
+            SetViewsVisibility();
         }
 
 

@@ -39,6 +39,7 @@ public partial class ThresholdVallatraBoxView : ContentView
 
     private void DurationNumericTextBox_ValueChanged(object? sender, Syncfusion.Maui.Inputs.NumericEntryValueChangedEventArgs numericEntryValueChangedEventArgs)
     {
-        ThresholdVallatraBoxViewModel.Instance.VerifyDurationValue();
+        // Vérification une fois la valeur transmise au view model par la liaison
+        Device.BeginInvokeOnMainThread(ThresholdVallatraBoxViewModel.Instance.VerifyDurationValue);
     }
 }

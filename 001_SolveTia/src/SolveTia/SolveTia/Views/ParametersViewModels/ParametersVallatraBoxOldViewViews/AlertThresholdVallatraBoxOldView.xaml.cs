@@ -33,6 +33,7 @@ public partial class AlertThresholdVallatraBoxOldView : ContentView
 
     private void DurationNumericTextBox_ValueChanged(object sender, Syncfusion.Maui.Inputs.NumericEntryValueChangedEventArgs numericEntryValueChangedEventArgs)
     {
-        AlertThresholdRiumboxOldViewModel.Instance.VerifyDurationValue();
+        // Vérification une fois la valeur transmise au view model par la liaison
+        Device.BeginInvokeOnMainThread(AlertThresholdRiumboxOldViewModel.Instance.VerifyDurationValue);
     }
 }
