@@ -149,6 +149,7 @@ public partial class MainPage : ContentPage
 
     private void GoCalibrationPage(object sender, EventArgs e)
     {
+        ViewModels.CalibrationViewModels.DatasViewModel.Instance.UpdateAll();
         ShowView(CalibrationMainView.Instance, CalibrationButton);
     }
 

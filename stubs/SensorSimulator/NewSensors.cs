@@ -96,17 +96,17 @@ public sealed class NewSensor : SimDevice
                 f.U8(Language).U8(RestitutionMode).F64(EnergyFactor).F64(DoseRateFactor).I32(ConformityDate)
                  .F64(OpRateL1).F64(OpRateL2).F64(OpDoseL1).F64(OpDoseL2).U16(2048).U16(120).U16(800).U8(1)
                  .Raw(CryptoDevice).Raw(LicenceId).Str(Url);
-                if (Protocol >= 2) f.Str(""); // the app only completes the frame with an empty NTP string
+                if (Protocol >= 2) f.Str(Ntp);
                 WifiList(f);
                 break;
             case "box":
                 f.F32(Factor).I32(ConformityDate).U16(RestitutionPeriod).F32(Th1).F32(Th2).F32(DoseTh).U32(DoseDuration)
-                 .Raw(LicenceId).Str(Url).Str("");
+                 .Raw(LicenceId).Str(Url).Str(Ntp);
                 WifiList(f);
                 break;
             case "crn":
                 f.F32(Factor).I32(ConformityDate).F32(NoiseFactor).I32(NoiseFactorDate).U16(SamplingPeriod).U16(RestitutionPeriod)
-                 .I32(ProductDate).U32(PresenceMs).U8(0).U8(WifiOption ? 1 : 0).Raw(LicenceId).Str(Url).Str("");
+                 .I32(ProductDate).U32(PresenceMs).U8(0).U8(WifiOption ? 1 : 0).Raw(LicenceId).Str(Url).Str(Ntp);
                 WifiList(f);
                 break;
             case "radnextgen":
@@ -217,8 +217,6 @@ public sealed class NewSensor : SimDevice
             case 0xF0:
                 _session = true;
                 Port.Send(Identification());
-                if ((Model == "rdetect" && Protocol >= 2) || Model is "rlight" or "rsocket")
-                    Later(150, () => Log("identification sent")); // absorbs the SSID's NUL the app leaves in its buffer
                 return;
             case 0xD2: if (Model is not ("rlight" or "rusb" or "rsocket")) Streaming = true; return;
             case 0xDE: Streaming = false; return;

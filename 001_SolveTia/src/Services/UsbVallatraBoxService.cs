@@ -106,6 +106,7 @@ public class UsbVallatraBoxService
     
     void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
+        if (_ComPort.IsOpen && _ComPort.BytesToRead < 0) _ComPort.Close();    // Appareil débranché : Linux laisse le port « ouvert » (BytesToRead = -1), Windows le ferme
         if (!_ComPort.IsOpen)
         {
             Device.BeginInvokeOnMainThread(async () =>

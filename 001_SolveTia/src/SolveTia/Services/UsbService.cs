@@ -208,6 +208,7 @@ namespace SolveTia.Services
         private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             // Verification si le port reste ouvert
+            if (_ComPort.IsOpen && _ComPort.BytesToRead < 0) _ComPort.Close();    // Appareil débranché : Linux laisse le port « ouvert » (BytesToRead = -1), Windows le ferme
             if (!_ComPort.IsOpen)
             {
                 MainThread.BeginInvokeOnMainThread(async () => { await DisconnectStick(); });

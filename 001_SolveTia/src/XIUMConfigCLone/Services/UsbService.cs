@@ -50,6 +50,7 @@ namespace SolveTia.Services
         public void Disconnect()
         {
             // Déconnecte la carte Esp32 en cours et RAZ de la liste des commandes
+            _timer?.Stop();                     // Le port n'est plus à surveiller : sinon le timer déconnecte le capteur branché ensuite
             _usbPort?.Close();
             ClearBuffer();
         }
@@ -80,6 +81,7 @@ namespace SolveTia.Services
 
 
                             // Initialisation du port USB
+                            _incr = 0;                                                          // Nouvelle connexion : le compteur de trames en erreur repart de zéro
                             _usbPort = new SerialPort();
                             _usbPort.DataReceived += UsbPort_DataReceived;                          // Evenement de reception
                             _usbPort.PortName = comNum;
@@ -174,6 +176,7 @@ namespace SolveTia.Services
         private static void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             // Verification si le port reste ouvert
+            if (_usbPort.IsOpen && _usbPort.BytesToRead < 0) _usbPort.Close();    // Appareil débranché : Linux laisse le port « ouvert » (BytesToRead = -1), Windows le ferme
             if (!_usbPort.IsOpen)
             {
                 _timer.Stop();

@@ -64,7 +64,7 @@ namespace SolveTia.Sensors.VallatraBox
 
             var index = tempTab.ToList().FindIndex(t => t is 0);
 
-            tempTab = tempTab.Skip(index).ToArray();
+            tempTab = tempTab.Skip(index + 1).ToArray();
 
             var indexSecondZero = tempTab.ToList().FindIndex(t => t is 0);
 

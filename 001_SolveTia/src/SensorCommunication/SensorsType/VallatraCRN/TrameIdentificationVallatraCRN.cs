@@ -65,7 +65,7 @@ namespace SolveTia.Sensors.VallatraCRN
 
             var index = tempTab.ToList().FindIndex(t => t is 0);
 
-            tempTab = tempTab.Skip(index).ToArray();
+            tempTab = tempTab.Skip(index + 1).ToArray();
 
             var indexSecondZero = tempTab.ToList().FindIndex(t => t is 0);
 

@@ -10,7 +10,7 @@ public class TrameResponse : Trame
     {
         if (tab[0] % 2 != 0)
         {
-            if (tab.Length >= 1 + GlobalSession.Instance.LastTrameSizeSend)
+            if (tab.Length >= 2 + GlobalSession.Instance.LastTrameSizeSend)
             {
                 IsOK = false;
                 TypeError = (TrameTypes.TRAME_TYPE_ERROR)tab[1];

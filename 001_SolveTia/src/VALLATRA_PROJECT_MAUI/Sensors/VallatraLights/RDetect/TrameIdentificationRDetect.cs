@@ -39,7 +39,7 @@ namespace SolveTia.Sensors.VallatraLights.RDetect
                     var numeroConnectionTab = tab.Skip(20).Take(2).ToArray();
                     _rDetect.NumberOfConnection = BitConverter.ToUInt16(numeroConnectionTab);
                     _rDetect.SSID = BytesConverters.ConvertBytesArrayToAscii(tab, 22);
-                    Size = 22 + _rDetect.SSID.Length;
+                    Size = 23 + _rDetect.SSID.Length;
                     return;
                 }
             }

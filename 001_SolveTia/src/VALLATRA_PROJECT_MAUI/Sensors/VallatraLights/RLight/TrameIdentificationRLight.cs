@@ -33,12 +33,12 @@ namespace SolveTia.Sensors.VallatraLights.RLight
                         var numeroConnectionTab = tab.Skip(19).Take(2).ToArray();
                         _rLight.NumberOfConnection = BitConverter.ToUInt16(numeroConnectionTab);
                         _rLight.SSID = BytesConverters.ConvertBytesArrayToAscii(tab, 21);
-                        Size = 21 + _rLight.SSID.Length;
+                        Size = 22 + _rLight.SSID.Length;
                         return;
                     }
 
                     _rLight.SSID = BytesConverters.ConvertBytesArrayToAscii(tab, 18);
-                    Size = 18 + _rLight.SSID.Length;
+                    Size = 19 + _rLight.SSID.Length;
                     return;
                 }
             }

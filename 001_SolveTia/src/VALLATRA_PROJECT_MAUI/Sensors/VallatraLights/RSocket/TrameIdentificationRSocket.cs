@@ -31,7 +31,7 @@ namespace SolveTia.Sensors.VallatraLights.RSocket
                     _rSocket.NumberOfConnection = BitConverter.ToUInt16(numeroConnectionTab);
 
                     _rSocket.SSID = BytesConverters.ConvertBytesArrayToAscii(tab, 21);
-                    Size = 21 + _rSocket.SSID.Length;
+                    Size = 22 + _rSocket.SSID.Length;
                     return;
                 }
             }

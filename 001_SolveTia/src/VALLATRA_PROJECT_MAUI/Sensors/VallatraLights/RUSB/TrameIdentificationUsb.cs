@@ -12,7 +12,7 @@ namespace SolveTia.Sensors.VallatraLights.RUSB
 
         public TrameIdentificationUsb(byte[] tab)
         {
-            if (tab.Length > 18)
+            if (tab.Length >= 18)
             {
                 _rUsb = new RUsbModel();
                 ConnectionView.Instance.ConnectingProductIdentifier = 10;
