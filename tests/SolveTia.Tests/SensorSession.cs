@@ -1,5 +1,7 @@
 using SensorSimulator;
 using SolveTia.Appli;
+using SolveTia.Sensors.Old.VallatraBoxOld.VallatraBoxOld;
+using SolveTia.Sensors.Stick;
 
 namespace SolveTia.Tests;
 
@@ -27,7 +29,13 @@ public sealed class SensorSession : IDisposable
 
     public void Dispose()
     {
-        MainThread.InvokeOnMainThreadAsync(Disconnection.Disconnect).Wait(TimeSpan.FromSeconds(10));
+        // old sensors are disconnected through their own service, as their Disconnect buttons do (it closes their port first)
+        MainThread.InvokeOnMainThreadAsync(() => GlobalSession.Instance.GlobalOldSensor switch
+        {
+            StickModel { UsbStick: { } stick } => stick.DisconnectStick(),
+            VallatraBoxOldModel { UsbVallatraBoxOld: { } box } => box.DisconnectVallatraBox(),
+            _ => Disconnection.Disconnect(),
+        }).Wait(TimeSpan.FromSeconds(10));
         AppFixture.Run("wait 0.5");
         Sim.Stop();
         Environment.SetEnvironmentVariable("SOLVETIA_SERIAL_DEVICES", null);
