@@ -217,8 +217,6 @@ public sealed class NewSensor : SimDevice
             case 0xF0:
                 _session = true;
                 Port.Send(Identification());
-                if ((Model == "rdetect" && Protocol >= 2) || Model is "rlight" or "rsocket")
-                    Later(150, () => Log("identification sent")); // absorbs the SSID's NUL the app leaves in its buffer
                 return;
             case 0xD2: if (Model is not ("rlight" or "rusb" or "rsocket")) Streaming = true; return;
             case 0xDE: Streaming = false; return;
