@@ -113,7 +113,6 @@ namespace SolveTia.Sensors.VallatraOp
             if (tab.Length > 111)
             {
                 var tabrem = tab.Skip(111).ToArray();
-                if (tab[1] == 2) tabrem = [.. tabrem.Skip(tabrem.ToList().FindIndex(t => t == '\0') + 1)];   // Protocole 2 : la chaîne NTP suit l'URL, le nombre de Wi-Fi suit la chaîne NTP
                 if (tabrem.Count(t => t == '\0') >= 1)
                 {
                     int index = tabrem.ToList().FindIndex(t => t == '\0');
