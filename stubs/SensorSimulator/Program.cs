@@ -100,12 +100,13 @@ internal static class Program
         var model = args.FirstOrDefault(a => !a.StartsWith("--"));
         if (model == null || !Simulator.Models.Contains(model))
         {
-            Console.Error.WriteLine($"usage: SensorSimulator <{string.Join("|", Simulator.Models)}> [--fail-selftest] [--protocol N]");
+            Console.Error.WriteLine($"usage: SensorSimulator <{string.Join("|", Simulator.Models)}> [--fail-selftest] [--protocol N] [--no-serial]");
             return 2;
         }
         int pi = Array.IndexOf(args, "--protocol");
         int? protocol = pi >= 0 && pi + 1 < args.Length ? int.Parse(args[pi + 1]) : null;
         var sim = Simulator.Start(model, args.Contains("--fail-selftest"), protocol);
+        if (args.Contains("--no-serial") && sim.Device is NewSensor fresh) fresh.Increment = 0; // a new product, before its serial number is assigned
         Console.WriteLine($"SOLVETIA_SERIAL_DEVICES={sim.EnvEntry}");
         Console.WriteLine("commands: fail-selftest [code] | pass-selftest | refuse-writes | accept-writes | quit");
         string? line;

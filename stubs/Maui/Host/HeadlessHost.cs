@@ -257,7 +257,7 @@ public static class HeadlessHost
         var list = new List<Element>();
         void Walk(Element e, bool top)
         {
-            if (!Visible(e) || (!top && IsPopup(e))) return;
+            if ((!top && !Visible(e)) || (!top && IsPopup(e))) return; // an open popup shows in its overlay whatever its IsVisible in the page
             list.Add(e);
             foreach (var c in Children(e)) Walk(c, false);
         }
@@ -358,6 +358,9 @@ public static class HeadlessHost
         foreach (var p in ps) CollectNames(p);
         if (CurrentPage is { } page) CollectNames(page);
         var all = Visible();
+        // `target[n]`: the n-th (from 0) visible element matching target in any way, in tree order (popups first), for elements with neither name nor text (check boxes of a list)
+        var nth = -1;
+        if (target.EndsWith(']') && target.LastIndexOf('[') is var b and > 0 && int.TryParse(target[(b + 1)..^1], out var n)) { nth = n; target = target[..b]; }
         var t = target.StartsWith('#') && target.Length > 1 ? target[1..] : target;
         var passes = new Func<Element, bool>[]
         {
@@ -367,6 +370,7 @@ public static class HeadlessHost
             e => (TextOf(e) ?? "").Contains(target, StringComparison.OrdinalIgnoreCase) || (Hint(e) ?? "").Contains(target, StringComparison.OrdinalIgnoreCase),
             e => e.GetType().Name == target,
         };
+        if (nth >= 0) return all.Where(e => passes.Any(p => p(e))).ElementAtOrDefault(nth);
         foreach (var pass in passes)
         {
             var hits = all.Where(pass).ToList();
