@@ -60,6 +60,7 @@ namespace SolveTia.ExportReports
 
             MemoryStream stream = new MemoryStream();
             workbook.SaveAs(stream);
+            stream.Position = 0;
 
             XlsIORenderer renderer = new XlsIORenderer();
             PdfDocument pdfDocument = renderer.ConvertToPDF(workbook);

@@ -83,7 +83,9 @@ namespace SolveTia.ViewModels.ConformityViewModels.ConformityVallatraLightsViewM
             set
             {
                 SetValue(value);
-                AutotestConformityVallatraLightsViewModel.Instance.MeasuresList = MeasuresList;
+                // la vue XAML crée aussi sa propre instance : seule l'instance partagée donne sa liste
+                if (Instance == null || Instance == this)
+                    AutotestConformityVallatraLightsViewModel.Instance.MeasuresList = MeasuresList;
             }
         }        
 

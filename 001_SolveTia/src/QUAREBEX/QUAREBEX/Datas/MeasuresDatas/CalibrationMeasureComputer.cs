@@ -30,7 +30,7 @@ namespace SolveTia.Datas.MeasuresDatas
         {
             if (theoricalvalue != null && measuredvalue != null)
             {
-                return (int)(Math.Round(Math.Abs((double)theoricalvalue - (double)measuredvalue) / (double)theoricalvalue, 2) * 100);
+                return (int)Math.Round(Math.Round(Math.Abs((double)theoricalvalue - (double)measuredvalue) / (double)theoricalvalue, 2) * 100);
             }
             else return 0;
         }
