@@ -257,7 +257,7 @@ public static class HeadlessHost
         var list = new List<Element>();
         void Walk(Element e, bool top)
         {
-            if (!Visible(e) || (!top && IsPopup(e))) return;
+            if ((!top && !Visible(e)) || (!top && IsPopup(e))) return; // an open popup shows in its overlay whatever its IsVisible in the page
             list.Add(e);
             foreach (var c in Children(e)) Walk(c, false);
         }
