@@ -16,15 +16,7 @@ public class ParametersTests
     static Task OnMain(Func<Task> f) => MainThread.InvokeOnMainThreadAsync(f);
     static Task OnMain(Action a) => MainThread.InvokeOnMainThreadAsync(a);
 
-    /// <summary>
-    /// Branche après 3,5 s : le contrôle de port de 3 s (UsbService.VerifyComPortIsOpened) d'une session
-    /// rebranchée trop tôt n'est jamais arrêté et déconnecterait ensuite tout capteur (voir le rapport).
-    /// </summary>
-    static SensorSession Connect(string model, string card, double seconds = 3)
-    {
-        AppFixture.Run("wait 3.5");
-        return SensorSession.Connect(model, card, seconds);
-    }
+    static SensorSession Connect(string model, string card, double seconds = 3) => SensorSession.Connect(model, card, seconds);
 
     [Fact]
     public void J05_VallatraOp_card_and_reboot()
@@ -204,26 +196,11 @@ public class ParametersTests
     [Fact]
     public void J12_Stick_card_shows_serial_version_and_calibration_date()
     {
-        AppFixture.Run("wait 3.5"); // voir Connect
-        var sim = Simulator.Start("stick");
-        ((Stick)sim.Device).CalibrationDate = 1700000000;
-        try
-        {
-            Environment.SetEnvironmentVariable("SOLVETIA_SERIAL_DEVICES", sim.EnvEntry);
-            AppFixture.Run("tap VallatraStick");
-            AppFixture.Run("wait 10");
-            var card = AppFixture.Run("show");
-            Assert.Contains("VallatraStick (1K) B2-C3", card);
-            Assert.Contains("\"2.1.0\"", card);
-            Assert.Contains("14/11/2023", card);
-        }
-        finally
-        {
-            sim.Stop(); // le flux d'abord : une ligne reçue après la déconnexion relancerait l'identification
-            AppFixture.Run("wait 0.5");
-            MainThread.InvokeOnMainThreadAsync(Disconnection.Disconnect).Wait(TimeSpan.FromSeconds(10));
-            Environment.SetEnvironmentVariable("SOLVETIA_SERIAL_DEVICES", null);
-        }
+        using var s = SensorSession.Connect("stick", "VallatraStick", 10, sim => ((Stick)sim.Device).CalibrationDate = 1700000000);
+        var card = AppFixture.Run("show");
+        Assert.Contains("VallatraStick (1K) B2-C3", card);
+        Assert.Contains("\"2.1.0\"", card);
+        Assert.Contains("14/11/2023", card);
     }
 
     // ---- frames the writes rest on ----

@@ -17,10 +17,12 @@ public sealed class SensorSession : IDisposable
 
     /// <param name="model">simulator model: op, box, crn, rdetect, rlight, rusb, rsocket, radnextgen, box-old, stick</param>
     /// <param name="card">text of the connection card to tap, e.g. "VallatraOp"</param>
-    public static SensorSession Connect(string model, string card, double seconds = 3)
+    /// <param name="plug">sets the simulated sensor's state before it is plugged in</param>
+    public static SensorSession Connect(string model, string card, double seconds = 3, Action<Simulator> plug = null)
     {
         AppFixture.Run("show");
         var sim = Simulator.Start(model);
+        plug?.Invoke(sim);
         Environment.SetEnvironmentVariable("SOLVETIA_SERIAL_DEVICES", sim.EnvEntry);
         AppFixture.Run("tap " + card);
         AppFixture.Run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
