@@ -359,7 +359,7 @@ public static class HeadlessHost
         foreach (var p in ps) CollectNames(p);
         if (CurrentPage is { } page) CollectNames(page);
         var all = Visible();
-        var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(.+)\[(\d+)\]$"); // target[N]: the N-th of several matches (rows of a list)
+        var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(.+)\[(\d+)\]$");
         if (nth.Success) target = nth.Groups[1].Value;
         var t = target.StartsWith('#') && target.Length > 1 ? target[1..] : target;
         var passes = new Func<Element, bool>[]
@@ -370,10 +370,11 @@ public static class HeadlessHost
             e => (TextOf(e) ?? "").Contains(target, StringComparison.OrdinalIgnoreCase) || (Hint(e) ?? "").Contains(target, StringComparison.OrdinalIgnoreCase),
             e => e.GetType().Name == target,
         };
+        // target[N]: the N-th, in tree order (popups first), of the elements that match it whole (name, id, text or type)
+        if (nth.Success) return all.Where(e => passes.Where(p => p != passes[3]).Any(p => p(e))).ElementAtOrDefault(int.Parse(nth.Groups[2].Value));
         foreach (var pass in passes)
         {
             var hits = all.Where(pass).ToList();
-            if (nth.Success) { if (int.Parse(nth.Groups[2].Value) < hits.Count) return hits[int.Parse(nth.Groups[2].Value)]; continue; }
             foreach (var h in hits) if (resolve(h) != null) return h;
             if (hits.Count > 0) return hits[0];
         }
