@@ -22,9 +22,8 @@ public class ParametersTests
     public void J05_VallatraOp_card_and_reboot()
     {
         using var s = Connect("op", "VallatraOp");
-        var card = AppFixture.Run("show");
-        Assert.Contains("24:6F:28:A0:05:01", card);
-        Assert.Contains("Temps réel", card);
+        var card = AppFixture.WaitFor("24:6F:28:A0:05:01");
+        Assert.Contains("VallatraOp n° 0500-001205", card);
         Assert.DoesNotContain("Réinitialiser", card); // reset: internal licence only
         AppFixture.Run("tap Redémarrer");
         Assert.Contains("Le capteur redémarre", AppFixture.Run("wait 6"));
@@ -125,8 +124,7 @@ public class ParametersTests
         Assert.DoesNotContain("SsidConfigurationView", AppFixture.Run("show")); // advanced or internal licence only
         AppFixture.Run("type NumericTextBox 12");
         AppFixture.Run("tap Envoyer");
-        AppFixture.Run("wait 4");
-        Assert.Contains("\"12 cps\"", AppFixture.Run("show"));
+        Assert.Contains("\"12 cps\"", AppFixture.WaitFor("\"12 cps\""));
         Assert.Equal(12, Dev(s).DetectionLimit);
 
         // Blocs derrière la licence : appelés directement
