@@ -133,7 +133,12 @@ public partial class MainPage : ContentPage
         if (SensorsChecker.IsVallatraOp()) return ParameterVallatraOpMainView.Instance;
         if (SensorsChecker.IsVallatraBox()) return ParameterVallatraBoxMainView.Instance;
         if (SensorsChecker.IsVallatraCrn()) return ParameterVallatraCrnMainView.Instance;
-        if (SensorsChecker.IsVallatraLights()) return ParametersVallatraLightsMainView.Instance;
+        if (SensorsChecker.IsVallatraLights())
+        {
+            // Blocs affichés selon le modèle VallatraLights connecté
+            ParametersVallatraLightsMainView.Instance.SetViewsVisibility();
+            return ParametersVallatraLightsMainView.Instance;
+        }
         if (SensorsChecker.IsRadNextGen()) return ParameterRadNextGenMainView.Instance;
         if (SensorsChecker.IsVallatraBoxOld()) return ParametersVallatraBoxOldMainView.Instance;
         if (SensorsChecker.IsVallatraStick()) return ParametersVallatraStickMainView.Instance;
