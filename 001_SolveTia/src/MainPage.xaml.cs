@@ -3,6 +3,9 @@ using SolveTia.Components.Dialogs;
 using SolveTia.Utils.Helpers;
 using SolveTia.ViewModels;
 using SolveTia.ViewModels.LicencesViewModels;
+using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxViewModels;
+using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraCrnViewModels;
+using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModels;
 using SolveTia.Views.CalibrationViews;
 using SolveTia.Views.ConformityViews;
 using SolveTia.Views.ConformityViews.ConformityRadNextGenViews;
@@ -122,6 +125,10 @@ public partial class MainPage : ContentPage
     {
         SetButtonsAccordingSensor();
         ParameterMainView.ParameterPage ??= GetSensorParameterView();
+        // La page reste la même d'une connexion à l'autre : elle se met à jour avec la dernière identification
+        if (SensorsChecker.IsVallatraOp()) ParametersVallatraOpMainViewModel.Instance.UpdateAll();
+        else if (SensorsChecker.IsVallatraBox()) ParameterVallatraBoxMainViewModel.Instance.UpdateAll();
+        else if (SensorsChecker.IsVallatraCrn()) ParameterVallatraCrnMainViewModel.Instance.UpdateAll();
         if (ParameterMainView.ParameterPage is View view)
         {
             ShowView(view, ParameterButton);
@@ -169,6 +176,8 @@ public partial class MainPage : ContentPage
 
     private void GoDiagnosticSensorPage(object sender, EventArgs e)
     {
+        // La fiche se met à jour avec les dernières valeurs du capteur, comme les vues de connectivité
+        DiagnosticSensorPageMainView.Instance.LoadViewsAppearing();
         ShowView(DiagnosticSensorPageMainView.Instance, DiagnosticSensorButton);
     }
 

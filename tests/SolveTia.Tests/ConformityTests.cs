@@ -72,6 +72,8 @@ public class ConformityTests
         Assert.Equal("0310-000888", sheet.Cell("C17").GetString());
         Assert.Equal(measured, sheet.Cell("E22").GetString());
         Assert.Equal("Le matériel est conforme.", sheet.Cell("A28").GetString());
+        // the conformity date written with the report is on the parameter page of the same run
+        Assert.Matches($"Date de conformité\"\\s+Label #ContentText \"{DateTime.Now:dd/MM/yyyy}\"", Steps("tap ParameterButton", "show"));
     }
 
     [Fact]

@@ -21,6 +21,14 @@ public class DiagnosticTests
         AppFixture.Run("tap DiagnosticSensorButton");
         AppFixture.Run("wait 1");
         Assert.Contains("Adresse MAC : 24:6F:28:A0:05:01", AppFixture.Run("show"));
+        // a threshold written in the same connection is on the sheet shown next
+        AppFixture.Run("tap ParameterButton");
+        AppFixture.Run("type NumericTextBox 4");
+        AppFixture.Run("tap Envoyer");
+        AppFixture.Run("wait 3");
+        AppFixture.Run("tap DiagnosticSensorButton");
+        AppFixture.Run("wait 1");
+        Assert.Contains("Seuil de débit de dose Hp(10) niveau 1 : 4 µSv/h", AppFixture.Run("show"));
         Assert.Contains("[clipboard] VallatraOp n° 0500-001205", AppFixture.Run("tap Copier"));
 
         Assert.Contains("0500-001205", PdfText(Export("Exporter en PDF", "op_sheet.pdf")));

@@ -1,10 +1,13 @@
 using SolveTia.Database;
 using SolveTia.Resources.Strings;
+using SolveTia.Services;
 using SolveTia.Utils.Helpers;
 using SolveTia.ViewModels;
 using System.Security.Cryptography;
 using Syncfusion.Licensing;
 using SQLite;
+using Windows.Storage;
+using Windows.Storage.Pickers;
 
 namespace SolveTia.Appli;
 
@@ -45,6 +48,9 @@ public class AppSettings
     public string VallatraWebCookie { get; set; }
     public DateTime? DateLicenceVallatraWeb { get; set; }
 
+    // Dossier d'enregistrement des rapports de calibration (le Bureau, comme les autres exports) ; pas une colonne de la table
+    [Ignore] public string FolderPath => Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
+
     public void Insert()
     {
         DatabaseManager.GetInstance().dbConnection.Insert(this);
@@ -59,5 +65,25 @@ public class AppSettings
     public static AppSettings Select()
     {
         return DatabaseManager.GetInstance().dbConnection.FindWithQuery<AppSettings>("SELECT * FROM AppSettings LIMIT 1");
+    }
+
+    /// <summary>
+    /// Ouvre l'explorateur de fichiers ; le fichier choisi est conservé dans FileManagerService.File
+    /// pour être réécrit par FileManagerService.SaveFile (fichier de licences QR).
+    /// </summary>
+    public static async Task<StorageFile> OpenFile()
+    {
+        FileOpenPicker openPicker = new FileOpenPicker
+        {
+            SuggestedStartLocation = PickerLocationId.Desktop
+        };
+        openPicker.FileTypeFilter.Add("*");
+
+        StorageFile file = await openPicker.PickSingleFileAsync();
+        if (file != null)
+        {
+            FileManagerService.File = file;
+        }
+        return file;
     }
 }
