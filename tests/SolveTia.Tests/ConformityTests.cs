@@ -81,14 +81,14 @@ public class ConformityTests
         using var p = new NewProduct("crn", "VallatraCRN");
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
         Steps(CheckAll(7).Append("tap Terminer les contrôles").ToArray());
-        Steps("type \"Nom de la source\" 137Cs", "tap Ajouter", "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
+        Steps("type \"Nom de la source\" 137Cs", "tap Ajouter", "type TheoricalEntry 20", "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
         // la mesure hors tolérance (20 %) est déclarée non conforme : Non défini -> Conforme -> Non conforme
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Conforme", "tap Attribuer le numéro de série",
               "type maskedEdit 000999", "tap Enregistrer le numéro de série", "wait 7");
         Assert.Equal(999, p.Sensor.Increment);
         var report = Report("tap Générer le rapport de conformité");
         Assert.Contains("Numéro de série : 1810-000999", report);
-        Assert.Matches(@"137Cs 1 cps \d+,\d+ ± \d+,\d+ cpsTolérance 20 % \(± 0,2 cps\)\d+ % Non", report);
+        Assert.Matches(@"137Cs 20 cps \d+,\d+ ± \d+,\d+ cpsTolérance 20 % \(± 4 cps\)\d{1,2} % Non", report);
         Assert.Contains("Le matériel n'est pas conforme.", report);
     }
 
@@ -99,8 +99,7 @@ public class ConformityTests
         using var p = new NewProduct("rdetect", "VallatraLights", 4);
         Steps("tap ConformityButton", "wait 1", "tap Procédure de tests", "wait 3.5");
         Assert.Contains("Autotests réussis", Steps("show"));
-        await MainThread.InvokeOnMainThreadAsync(() => CountingMeasureConformityVallatraLightsViewModel.Instance.Duration = 3);
-        Steps("tap CheckBoxUSB", "tap Démarrer la mesure", "wait 4.5");
+        Steps("type TheoricalEntry 8", "type CountingMeasureSfNumericIntegerTextBox 3", "tap CheckBoxUSB", "tap Démarrer la mesure", "wait 4.5");
         var measured = MeasuredValue(Steps("show"), "cps");
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Attribuer le numéro de série",
               "type maskedEdit 000555", "tap Enregistrer le numéro de série", "wait 7");
@@ -108,7 +107,7 @@ public class ConformityTests
         var report = Report("tap Générer le rapport de conformité");
         Assert.Contains("Numéro de série : 1000-000555", report);
         var fr = new System.Globalization.CultureInfo("fr-FR");
-        Assert.Contains(double.Parse(measured.Split(' ')[0], fr).ToString(fr) + " cps", report);
+        Assert.Matches("Mesure 8 cps " + double.Parse(measured.Split(' ')[0], fr).ToString(fr) + @" cps \d{1,2} %", report);
     }
 
     [Fact]
@@ -118,12 +117,13 @@ public class ConformityTests
         using var p = new NewProduct("radnextgen", "RadConnect");
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
         Steps(CheckAll(5).Append("tap Terminer les contrôles").ToArray());
-        Steps("type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
+        Steps("type TheoricalEntry 0.15", "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Attribuer le numéro de série",
               "type maskedEdit 000444", "tap Enregistrer le numéro de série", "wait 7");
         Assert.Equal(444, p.Sensor.Increment);
         var report = Report("tap Générer le rapport de conformité");
         Assert.Contains("Numéro de série : 0620-000444", report);
+        Assert.Matches(@"0,15 μSv/h\* \d+,\d+ ± \d+,\d+ µSv/hTolérance 20 % \(± 0,03 µSv/h\)\d{1,2} % Oui", report);
         Assert.Contains("Bluetooth Oui", report);
         Assert.Contains("Le matériel est conforme.", report);
     }

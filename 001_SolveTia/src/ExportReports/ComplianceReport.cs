@@ -501,9 +501,9 @@ namespace SolveTia.ExportReports
                 for (int i = 0; i < selectedMeasures.Count; i++)
                 {
                     sheet[$"B{22 + i}"].Text = selectedMeasures[i].Source;
-                    sheet[$"D{22 + i}"].Text = selectedMeasures[i].TheoricalCountRate + " cps";
-                    sheet[$"E{22 + i}"].Text = selectedMeasures[i].AverageCountRateTxt;
-                    sheet[$"F{22 + i}"].Text = selectedMeasures[i].ToleranceCountRate;
+                    sheet[$"D{22 + i}"].Text = selectedMeasures[i].TheoricalDoseRate + " μSv/h*";
+                    sheet[$"E{22 + i}"].Text = selectedMeasures[i].AverageDoseRateTxt;
+                    sheet[$"F{22 + i}"].Text = selectedMeasures[i].ToleranceDoseRate;
                     sheet[$"G{22 + i}"].Text = new PercentErrorConverter().Convert(selectedMeasures[i].Error);
                     sheet[$"H{22 + i}"].Text = selectedMeasures[i].CurrentState == MEASURE_STATE.COMPLIANT ? AppRes.yes : AppRes.no;
                     sheet[$"H{22 + i}"].CellStyle.Color = selectedMeasures[i].CurrentState == MEASURE_STATE.COMPLIANT ? _green : _red;
