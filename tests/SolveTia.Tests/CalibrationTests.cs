@@ -10,6 +10,7 @@ using SolveTia.Sensors.VallatraCRN;
 using SolveTia.Sensors.VallatraOp;
 using SolveTia.Utils.Extensions;
 using SolveTia.ViewModels.CalibrationViewModels;
+using SolveTia.Views.PopUps;
 using UglyToad.PdfPig;
 
 namespace SolveTia.Tests;
@@ -174,6 +175,8 @@ public class CalibrationTests
         m.CurrentState = MEASURE_STATE.COMPLIANT;
         var serial = GlobalSession.Instance.GlobalOldSensor.SerialNumber;
         var dose = m.AverageDoseRate.ToString("0.00", Fr);
+        foreach (var line in new[] { "tap CalibrationButton", "tap Éditer le rapport", "type Editor Source de contrôle neuve" })
+            AppFixture.Run(line);
         var ws = Sheet(Answer(() => DatasViewModel.Instance.ExportCalibration_ClickedAsync(false), "j24.xlsx"));
         var cells = ws.CellsUsed().Select(c => c.GetString()).ToList();
         Assert.Contains(serial, cells);
@@ -184,6 +187,8 @@ public class CalibrationTests
         var text = string.Concat(pdf.GetPages().Select(p => p.Text));
         Assert.Contains(serial, text);
         Assert.Contains(dose, text);
+        Assert.Contains("Commentaires : Source de contrôle neuve", text);
+        On(() => CalibrationReportPopUp.Instance.Dismiss());
     }
 
     [Theory]
