@@ -27,22 +27,29 @@ public class ConnectivityTests
         }).Wait();
     }
 
-    [Fact]
-    public void J13_Op_networks_added_in_the_app_are_sent_ticked_and_read_back_from_the_sensor()
+    [Theory]
+    [InlineData("op", "VallatraOp")]
+    [InlineData("crn", "VallatraCRN")]
+    public void J13_networks_added_in_the_app_are_sent_ticked_and_read_back_from_the_sensor(string model, string card)
     {
         ClearNetworks();
-        using var s = SensorSession.Connect("op", "VallatraOp");
+        using var s = SensorSession.Connect(model, card);
         AppFixture.Run("tap ConnectivityButton");
+        AppFixture.Run("wait 4");
         AppFixture.Run("type NameOfWifiNetwork LABO");
         AppFixture.Run("type PasswordOfWifiNetwork abcde");
         AppFixture.Run("tap ButtonAddWifiNetwork");
         Assert.Contains("(Mot de passe) !" + AppRes.password_short, AppFixture.Run("show"));
+        // le CRN a un identifiant (WPA2 Entreprise) ; LIBRE, sans mot de passe, est un réseau ouvert
+        var login = model == "crn" ? "type \"Identifiant (réservé WPA2 Entreprise)\" jdupont" : "show";
         foreach (var line in new[] { "type PasswordOfWifiNetwork abcdefgh", "tap ButtonAddWifiNetwork", "type NameOfWifiNetwork ATELIER",
-                     "type PasswordOfWifiNetwork 12345678", "tap ButtonAddWifiNetwork", "tap CheckBoxListItem[0]", "tap CheckBoxListItem[1]", "tap ButtonSendWifiNetwork", "wait 15" })
+                     "type PasswordOfWifiNetwork 12345678", login, "tap ButtonAddWifiNetwork", "type NameOfWifiNetwork LIBRE", "tap ButtonAddWifiNetwork",
+                     "tap CheckBoxListItem[0]", "tap CheckBoxListItem[1]", "tap CheckBoxListItem[2]", "tap ButtonSendWifiNetwork", "wait 15" })
             AppFixture.Run(line);
 
-        Assert.Equal(new[] { "LABO", "ATELIER" }, Device(s).Wifis.Select(w => w.Ssid));
-        Assert.Equal(new[] { "LABO", "ATELIER" }, VallatraOpModel.Instance.ListOfWifis);
+        Assert.Equal(new[] { "LABO", "ATELIER", "LIBRE" }, Device(s).Wifis.Select(w => w.Ssid));
+        Assert.Equal(new byte[] { 1, (byte)(model == "crn" ? 2 : 1), 3 }, Device(s).Wifis.Select(w => w.Type));
+        Assert.Equal(new[] { "LABO", "ATELIER", "LIBRE" }, model == "op" ? VallatraOpModel.Instance.ListOfWifis : VallatraCrnModel.Instance.ListOfWifis);
 
         // Modifier un réseau enregistré demande une session VallatraWeb valide
         var printed = AppFixture.Run("tap EditNetworkButton[0]");

@@ -78,7 +78,19 @@ namespace SolveTia.ViewModels.ConnectivityViewModels.ConnectivityVallatraCrnView
             if (!this.SsidHasError && !this.PasswordHasError)
             {
                 //Create new wifi
-                WifiNetwork wifiNetwork = new WifiNetwork(this.SsidValue, this.PasswordValue);
+                WifiNetwork wifiNetwork;
+                if (!string.IsNullOrEmpty(this.LoginValue))
+                {
+                    wifiNetwork = new WifiNetwork(this.SsidValue, this.PasswordValue, this.LoginValue);
+                }
+                else if (string.IsNullOrEmpty(this.PasswordValue))
+                {
+                    wifiNetwork = new WifiNetwork(this.SsidValue);
+                }
+                else
+                {
+                    wifiNetwork = new WifiNetwork(this.SsidValue, this.PasswordValue);
+                }
                 wifiNetwork.Username = this.LoginValue ?? "";
                 wifiNetwork.Identity = this.IdentityValue ?? "";
 
@@ -96,6 +108,8 @@ namespace SolveTia.ViewModels.ConnectivityViewModels.ConnectivityVallatraCrnView
                 // Reset fields
                 this.SsidValue = "";
                 this.PasswordValue = "";
+                this.LoginValue = "";
+                this.IdentityValue = "";
                 this.SsidHasError = false;
                 this.PasswordHasError = false;
                 VerifyIsWifisCanBeSent();

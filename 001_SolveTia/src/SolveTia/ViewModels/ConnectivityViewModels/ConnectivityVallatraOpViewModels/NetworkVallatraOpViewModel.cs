@@ -41,7 +41,7 @@ namespace SolveTia.ViewModels.ConnectivityViewModels.ConnectivityVallatraOpViewM
 
             if (SsidHasError == false && PasswordHasError == false)
             {
-                WifiNetwork wifiNetwork = new WifiNetwork(SsidValue, PasswordValue);
+                WifiNetwork wifiNetwork = string.IsNullOrEmpty(PasswordValue) ? new WifiNetwork(SsidValue) : new WifiNetwork(SsidValue, PasswordValue);
                 if (SolveTiaListOfNetworks.Count() >= 20)
                 {
                     WifiNetwork wifi = SolveTiaListOfNetworks.First();
