@@ -44,9 +44,11 @@ public class ConnectionTests
     [InlineData("crn", "VallatraCRN", 3)]
     [InlineData("rsocket", "VallatraLights", 3)]
     [InlineData("box-old", "VallatraBox (GM)", 4)]
-    public void The_disconnect_button_returns_to_the_cards_with_the_side_bar_disabled(string model, string card, double seconds)
+    [InlineData("rdetect", "VallatraLights", 3, "CalibrationButton")]
+    public void The_disconnect_button_returns_to_the_cards_with_the_side_bar_disabled(string model, string card, double seconds, string page = null)
     {
         using var session = SensorSession.Connect(model, card, seconds);
+        if (page != null) AppFixture.Run("tap " + page);
         Assert.DoesNotContain("ConnectionView", AppFixture.Run("show"));
 
         AppFixture.Run("tap Déconnecter");

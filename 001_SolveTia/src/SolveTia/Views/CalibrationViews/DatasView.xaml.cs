@@ -48,7 +48,7 @@ public partial class DatasView : ContentView
 
 	private async void DisconnectButton_Clicked(object sender, EventArgs e)
 	{
-		if (SensorsChecker.IsNewSensors())
+		if (SensorsChecker.IsNewSensors() || SensorsChecker.IsVallatraLights())
 		{
 			await Disconnection.Disconnect();
 		}
