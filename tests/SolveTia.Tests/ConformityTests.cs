@@ -84,6 +84,7 @@ public class ConformityTests
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
         Steps(CheckAll(7).Append("tap Terminer les contrôles").ToArray());
         Steps("type \"Nom de la source\" 137Cs", "tap Ajouter", "type TheoricalEntry 20", "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
+        Assert.Contains("Label \"20,00 cps\"", Steps("show"));   // the measure list writes the reference with its unit
         // la mesure hors tolérance (20 %) est déclarée non conforme : Non défini -> Conforme -> Non conforme
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Conforme", "tap Attribuer le numéro de série",
               "type maskedEdit 000999", "tap Enregistrer le numéro de série", "wait 7");
