@@ -16,6 +16,8 @@ public sealed unsafe class Pty : IDisposable
     [DllImport("libc", SetLastError = true)] static extern nint write(int fd, byte* buf, nint count);
     [DllImport("libc", SetLastError = true)] static extern int poll(PollFd* fds, ulong nfds, int timeout);
     [DllImport("libc", SetLastError = true)] static extern int fcntl(int fd, int cmd, int arg);
+    [DllImport("libc", SetLastError = true)] static extern int open(string path, int flags);
+    [DllImport("libc", SetLastError = true)] static extern int tcflush(int fd, int queue);
 
     [StructLayout(LayoutKind.Sequential)] struct PollFd { public int Fd; public short Events; public short Revents; }
     const short POLLIN = 1, POLLHUP = 0x10;
@@ -57,8 +59,19 @@ public sealed unsafe class Pty : IDisposable
             nint r = read(_master, buf, 8192);
             if (r > 0) { HostPresent = true; return new ReadOnlySpan<byte>(buf, (int)r).ToArray(); }
         }
-        if ((p.Revents & POLLHUP) != 0 || (p.Revents & POLLIN) != 0) { HostPresent = false; Thread.Sleep(Math.Min(timeoutMs, 100)); }
+        if ((p.Revents & POLLHUP) != 0 || (p.Revents & POLLIN) != 0) { if (HostPresent) Drop(); Thread.Sleep(Math.Min(timeoutMs, 100)); }
         return [];
+    }
+
+    /// <summary>The app let go of the port: what it left unread is dropped, as a COM port opened afresh holds nothing from before.</summary>
+    void Drop()
+    {
+        lock (_writeLock)
+        {
+            HostPresent = false;
+            int s = open(SlavePath, 2 /*O_RDWR*/ | 0x100 /*O_NOCTTY*/ | 0x800 /*O_NONBLOCK*/);
+            if (s >= 0) { tcflush(s, 0 /*TCIFLUSH*/); close(s); }
+        }
     }
 
     /// <summary>Writes one frame in a single write (dropped when the app does not hold the port).</summary>
