@@ -78,9 +78,11 @@ public sealed class Simulator
 
     void TickLoop()
     {
+        var clock = Stopwatch.StartNew(); long next = 0; // a fixed one-second schedule, whatever the frames take to write
         while (!_stop)
         {
-            Thread.Sleep(1000);
+            next += 1000;
+            Thread.Sleep((int)Math.Max(0, next - clock.ElapsedMilliseconds));
             if (!_stop && _pty.HostPresent) lock (Device.Sync) Device.Tick();
         }
     }
