@@ -389,9 +389,10 @@ public sealed class NewSensor : SimDevice
         switch (Model)
         {
             case "op":
+                Array.Clear(_histogram); // the counts of this second only
                 for (int i = 0; i < cps; i++)
                 {
-                    int ch = Rng.NextDouble() < 0.35 ? (int)(331 / EnergyFactor + 12 * Gauss()) : (int)(-60 * Math.Log(1 - Rng.NextDouble()));
+                    int ch = Rng.NextDouble() < 0.35 ? (int)(252 / EnergyFactor + 12 * Gauss()) : (int)(-60 * Math.Log(1 - Rng.NextDouble()));
                     if (ch is >= 0 and < 512 && _histogram[ch] < ushort.MaxValue) _histogram[ch]++;
                 }
                 var f = new Fb(0xD2).U8(1).U32(0).U8(Battery).I32(Now).F32((float)rate).F32((float)(rate * 1.05))

@@ -95,7 +95,7 @@ public class CalibrationTests
         foreach (var c in new[] { "pick PickerIsotope 0", "type EntryEnergieMinimum 500", "type EntryEnergieMaximum 1200", "tap NormalBlueButton", "tap Auto" })
             AppFixture.Run(c);
         Assert.Equal(662, vm.TheoricalValueEnergy);
-        Assert.InRange(vm.EnergyValue, 850, 980);
+        Assert.InRange(vm.EnergyValue, 630, 700);
         Assert.Equal(VallatraOpComputer.SuggestSpectrometryFactor(vm.EnergyValue), vm.NewFactorValue);
 
         On(() => vm.SentFactorEnergyToVallatraOp());

@@ -26,7 +26,7 @@ public class ConformityTests
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
         Assert.Contains("Autotests réussis", Steps("show"));
         Steps(CheckAll(6).Append("tap Terminer les contrôles").ToArray());
-        Steps("pick PickerIsotope 0", "type EntryEnergieMinimum 850", "type EntryEnergieMaximum 1000", "tap NormalBlueButton",
+        Steps("pick PickerIsotope 0", "type EntryEnergieMinimum 600", "type EntryEnergieMaximum 750", "tap NormalBlueButton",
               "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
         MeasuredValue(Steps("show"), "µSv/h");
         // la mesure hors tolérance (20 %) est déclarée non conforme : Non défini -> Conforme -> Non conforme ; puis la spectrométrie
