@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using ClosedXML.Excel;
 using SensorSimulator;
@@ -18,23 +19,31 @@ public class ConformityTests
 {
     const string RefusedCompany = "Veuillez compléter les informations de votre société";
 
+    // J25, J36 : la société saisie sur la page Profil est reprise par le rapport, avec les mesures de la séance
     [Fact]
-    public async Task VallatraOp_annual_conformity_check_list_spectrometry_and_dose_rate_measure()
+    public void VallatraOp_annual_conformity_report_carries_the_profile_company_the_spectrometry_and_the_dose_rate_measured()
     {
-        await Company("");
+        Steps("tap Profil", "type CompanyNameEntry Atelier Dupont", "type CompanyAddressEntry 3 rue des Lilas, Lyon",
+              "type CompanyLogoPathEntry " + Png("melsarix_logo"), "type CompanyFooterPathEntry " + Png("melsarix_footer"), "tap SaveCompanyButton", "tap Connexion");
         using var s = SensorSession.Connect("op", "VallatraOp");
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
         Assert.Contains("Autotests réussis", Steps("show"));
         Steps(CheckAll(6).Append("tap Terminer les contrôles").ToArray());
         Steps("pick PickerIsotope 0", "type EntryEnergieMinimum 850", "type EntryEnergieMaximum 1000", "tap NormalBlueButton",
               "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
-        MeasuredValue(Steps("show"), "µSv/h");
-        // la mesure hors tolérance (20 %) est déclarée non conforme : Non défini -> Conforme -> Non conforme ; puis la spectrométrie
+        var screen = Steps("show");
+        var measured = MeasuredValue(screen, "µSv/h");
+        var energy = double.Parse(Regex.Match(screen, "#EntryEnergieMesuree \"([\\d.]+)\"").Groups[1].Value, CultureInfo.InvariantCulture).ToString("0.00", new CultureInfo("fr-FR"));
+        // la mesure hors tolérance (20 %) est déclarée non conforme : Non défini -> Conforme -> Non conforme ; la spectrométrie conforme
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Conforme", "tap Non défini", "tap BigBlueButton");
 
-        // le rapport lui-même : voir le rapport (bouton « Générer ») des autres capteurs ; ici le bouton du popup statique
-        // peut être lié au modèle de vue créé par le XAML (ordre d'initialisation), voir le compte rendu
-        Assert.Contains("VallatraOp n° 0500-001205", Steps("show"));
+        var report = Report("tap Générer le rapport de conformité");
+        Assert.Contains("Établi par : Atelier Dupont", report);
+        Assert.Contains("3 rue des Lilas, Lyon", report);
+        Assert.Contains("Type de contrôle :Annuel", report);
+        Assert.Matches($"Spectrométrie .*662,00 keV\\* {energy} keV .*% Oui", report);
+        Assert.Matches(Regex.Escape(measured) + @"Tolérance 20 % \(± 0,2 µSv/h\)\d+ % Non", report);
+        Assert.Contains("Le matériel n'est pas conforme.", report);
     }
 
     [Fact]
@@ -181,7 +190,7 @@ public class ConformityTests
     /// <summary>Generates the report and returns the PDF text shown by the report popup, then closes it.</summary>
     static string Report(string generate, bool close = true)
     {
-        var printed = Steps(generate, "wait 5");
+        var printed = Steps(generate, "wait 5") + AppFixture.WaitFor("SfPdfViewer");
         var report = Regex.Match(printed, "SfPdfViewer.*\\n\\s*Label \"(Page 1/1:[^\\n]*)\"").Groups[1].Value.Replace("\\n", "\n");
         if (close) MainThread.InvokeOnMainThreadAsync(() => ConformityReportPopup.Instance.Dismiss()).Wait();
         Assert.False(string.IsNullOrEmpty(report), printed);

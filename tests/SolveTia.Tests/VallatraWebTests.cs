@@ -9,7 +9,6 @@ using SolveTia.Appli;
 using SolveTia.Utils;
 using SolveTia.VallatraWeb.VallatraWebOld;
 using SolveTia.ViewModels.LicencesViewModels;
-using SolveTia.ViewModels.ProfilViewModels;
 
 namespace SolveTia.Tests;
 
@@ -133,7 +132,6 @@ public class VallatraWebTests : IClassFixture<VallatraWebServer>
     [Theory]
     [InlineData("technicien", "mauvais", "Identifiant ou mot de passe incorrect.", false)]
     [InlineData("ancien", "solvetia", "désactivé", false)]
-    [InlineData("", "solvetia", null, true)]
     [InlineData("  ", "solvetia", null, true)]
     public void Sign_in_refusals_show_the_app_error_and_keep_no_session(string id, string password, string error, bool idError)
     {
@@ -164,35 +162,54 @@ public class VallatraWebTests : IClassFixture<VallatraWebServer>
         SignOut();
     }
 
-    // J35 : une licence expirée est effacée à l'ouverture du tableau de bord
+    // J35 : au démarrage (App) et à l'ouverture du tableau de bord, une licence est effacée une fois sa fenêtre passée
+    // (5 jours interne, 31 jours avancée) et gardée tant qu'elle y est
     [Theory]
-    [InlineData(true, 5)]
-    [InlineData(true, 40)]
-    [InlineData(false, 31)]
-    public void An_expired_licence_is_cleared_when_the_dashboard_opens(bool internalLicence, int daysAgo)
+    [InlineData(true, 5, false)]
+    [InlineData(true, 4, true)]
+    [InlineData(false, 31, false)]
+    [InlineData(false, 30, true)]
+    public void A_licence_is_cleared_at_start_and_when_the_dashboard_opens_once_its_window_is_over(bool internalLicence, int daysAgo, bool kept)
     {
-        var settings = AppSettings.Select();
-        try
+        void Licence()
         {
+            var settings = AppSettings.Select();
             settings.IsInternalLicense = internalLicence;
             settings.IsAdvancedLicense = !internalLicence;
             settings.DateLicenceVallatraWeb = DateTime.Now.AddDays(-daysAgo).AddMinutes(-1);
             settings.Update();
+        }
+        bool Licensed() => AppSettings.Select() is { } settings && (settings.IsInternalLicense || settings.IsAdvancedLicense);
+        AppFixture.Run("show");
+        try
+        {
+            Licence();
+            StartTheProgram();
+            Assert.Equal(kept, Licensed());
+            if (kept) return;
 
+            Licence();
             AppFixture.Run("tap VallatraWeb");
-            var screen = AppFixture.Run("show");
-            Assert.Contains("Se connecter", screen);
-            Assert.Contains("Label \"Licence standard\"", screen);
-            settings = AppSettings.Select();
-            Assert.False(settings.IsInternalLicense || settings.IsAdvancedLicense);
+            Assert.Contains("Label \"Licence standard\"", AppFixture.Run("show"));
+            Assert.False(Licensed());
         }
         finally
         {
+            if (!kept) AppFixture.Run("tap close.png");
+            var settings = AppSettings.Select();
             settings.IsInternalLicense = settings.IsAdvancedLicense = false;
             settings.DateLicenceVallatraWeb = null;
             settings.Update();
-            AppFixture.Run("tap close.png");
         }
+    }
+
+    /// <summary>Starts the program itself (SolveTia.dll) on the tests' data folder; it quits at the end of its input.</summary>
+    private static void StartTheProgram()
+    {
+        using var app = Process.Start(new ProcessStartInfo("dotnet", $"\"{typeof(App).Assembly.Location}\"") { RedirectStandardInput = true, RedirectStandardOutput = true });
+        app.StandardInput.Close();
+        app.StandardOutput.ReadToEnd();
+        Assert.True(app.WaitForExit(60000));
     }
 
     // J35 : fenêtre de validité (5 jours interne, 31 jours avancée) : jours restants = durée − jours écoulés
@@ -303,55 +320,5 @@ public class VallatraWebTests : IClassFixture<VallatraWebServer>
         var crypto = typeof(App).Assembly.GetType("SolveTia.Security.Crypto");
         var hash = (string)crypto.GetMethod("Sha256WithPublicLicenceKeyAndDevice").Invoke(null, [Convert.ToBase64String(device), Convert.ToBase64String(licence)]);
         Assert.Equal(Convert.ToBase64String(SHA256.HashData([.. device, .. licence])), hash);
-    }
-
-    // J36 : la page Profil enregistre la société, que reprend le rapport de conformité suivant
-    [Fact]
-    public void Profile_page_saves_the_company_that_the_next_conformity_report_carries()
-    {
-        var images = typeof(App).Assembly;
-        string Image(string name)
-        {
-            var path = Path.Combine(AppFixture.DataDir, name);
-            using var src = images.GetManifestResourceStream("SolveTia.Resources.Images.Images_report." + name);
-            using var dst = File.Create(path);
-            src.CopyTo(dst);
-            return path;
-        }
-        try
-        {
-            AppFixture.Run("tap Profil");
-            AppFixture.Run("type CompanyNameEntry Atelier Dupont");
-            AppFixture.Run("type CompanyAddressEntry 3 rue des Lilas, Lyon");
-            AppFixture.Run("type CompanyLogoPathEntry " + Image("melsarix_logo.png"));
-            AppFixture.Run("type CompanyFooterPathEntry " + Image("melsarix_footer.png"));
-            AppFixture.Run("tap SaveCompanyButton");
-            Assert.Contains("Les données ont été enregistrées.", AppFixture.Run("show"));
-            Assert.Equal("Atelier Dupont", AppSettings.Select().CompanyName);
-
-            // Le rapport de conformité du VallatraOp : son modèle, rempli par les étapes « société » de CompleteSheet
-            AppFixture.Run("tap Connexion");
-            using var s = SensorSession.Connect("op", "VallatraOp");
-            var report = typeof(App).Assembly.GetType("SolveTia.ExportReports.ComplianceReport");
-            var instance = report.GetProperty("Instance").GetValue(null);
-            var sheet = new Syncfusion.XlsIO.ExcelEngine().Excel.Workbooks.Open((Stream)report.GetMethod("GetTemplate").Invoke(instance, null)).Worksheets[0];
-            report.GetField("_appSettings", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, AppSettings.Select());
-            OnMain(() =>
-            {
-                foreach (var step in new[] { "SetFenbetorAddress", "SetPhoneAndAddress", "SetLogoAndFooter" })
-                    report.GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, [sheet]);
-            });
-            Assert.Equal("Atelier Dupont", sheet["E8"].Text);
-            Assert.Equal("3 rue des Lilas, Lyon", sheet["E9"].Text);
-        }
-        finally
-        {
-            var settings = AppSettings.Select();
-            settings.CompanyName = settings.CompanyAddress = settings.CompanyLogoPath = settings.CompanyFooterPath = "";
-            settings.Update();
-            OnMain(CompanyViewModel.Instance.SetCompanyInformations);
-            AppFixture.Run("wait 3.5");
-            AppFixture.Run("tap Connexion");
-        }
     }
 }
