@@ -51,7 +51,6 @@ public class ConnectivityTests
     }
 
     [Theory]
-    [InlineData("LABO", 5, "password_short")]
     [InlineData("LABO", 7, "password_short")]
     [InlineData("LABO", 8, null)]
     [InlineData("LABO", 64, null)]

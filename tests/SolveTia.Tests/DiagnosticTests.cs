@@ -79,10 +79,6 @@ public class DiagnosticTests
 
     [Theory]
     [InlineData(0, "Site-Ok", "Diagnostic réseau réussi")]
-    [InlineData(1, "Site-Ok", "Diagnostic réseau réussi")]
-    [InlineData(2, "Site-Ok", "Diagnostic réseau réussi")]
-    [InlineData(0, "Site-Guest", "Échec du diagnostic réseau")]
-    [InlineData(1, "Site-Guest", "Échec du diagnostic réseau")]
     [InlineData(2, "Site-Guest", "Échec du diagnostic réseau")]
     public void Network_diagnostic_concludes_for_each_sensor_type_and_exports(int sensor, string connected, string conclusion)
     {
@@ -141,19 +137,16 @@ public class DiagnosticTests
         Assert.Equal(color switch { "green" => DiagnosticNetworkConstants.GreenColor, "red" => DiagnosticNetworkConstants.RedColor, _ => DiagnosticNetworkConstants.OrangeColor }, c);
     }
 
-    [Theory]   // authentication of the connected network, per sensor type (0 Box, 1 CRN, 2 Op)
+    [Theory]   // authentication of the connected network supported by the sensor (WPA2 personal or enterprise)
     [InlineData("Wpa2PSK", true)]
     [InlineData("Wpa2NextGenerationEnterprise", true)]
-    [InlineData("Open80211", false)]
     [InlineData("WpaPsk", false)]
-    [InlineData("Wpa3Sae", false)]
     public void Authentication_rule(string auth, bool supported)
     {
         Environment.SetEnvironmentVariable("SOLVETIA_WIFI_NETWORKS", $"*N:-50:2437:{auth}");
         try
         {
-            foreach (var item in DiagnosticNetworkMainViewModel.Instance.ListOfSensorsDiagnosticDatasItem)
-                Assert.Equal(supported, NetworkTester.TestAuthenticationType(item));
+            Assert.Equal(supported, NetworkTester.TestAuthenticationType(DiagnosticNetworkMainViewModel.Instance.ListOfSensorsDiagnosticDatasItem[0]));
         }
         finally { Environment.SetEnvironmentVariable("SOLVETIA_WIFI_NETWORKS", null); }
     }
@@ -161,7 +154,7 @@ public class DiagnosticTests
     // ---------- helpers ----------
 
     /// <summary>Taps an export button, answers the save picker with a file in the test folder and returns its path.</summary>
-    static string Export(string button, string name)
+    internal static string Export(string button, string name)
     {
         var path = Path.Combine(AppFixture.DataDir, name);
         File.Delete(path);

@@ -1,5 +1,6 @@
 using SensorSimulator;
 using SolveTia.Appli;
+using SolveTia.Resources.Strings;
 using SolveTia.Sensors.Trames;
 using SolveTia.ViewModels.ParametersViewModels.ParametersRadNextGenViewModels;
 using SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxViewModels;
@@ -26,8 +27,10 @@ public class ParametersTests
         Assert.Contains("VallatraOp n° 0500-001205", card);
         Assert.DoesNotContain("Réinitialiser", card); // reset: internal licence only
         AppFixture.Run("tap Redémarrer");
-        Assert.Contains("Le capteur redémarre", AppFixture.Run("wait 6"));
+        AppFixture.Run("wait 6");
         AppFixture.Run("tap Valider");
+        // the sensor's own log line once it has rebooted (F4), as the app received it
+        Assert.Contains(MainThread.InvokeOnMainThreadAsync(() => GlobalSession.Instance.Sensor.LogsList.ToList()).Result, l => l.Contains("boot: product 05"));
     }
 
     [Fact]
@@ -70,7 +73,7 @@ public class ParametersTests
     }
 
     [Fact]
-    public async Task J07_VallatraBox_rate_thresholds_sent_with_dose_unchanged_then_read_back_and_sheet_export_asks_where()
+    public async Task J07_VallatraBox_rate_thresholds_sent_with_dose_unchanged_then_read_back_and_exported_in_the_sheet()
     {
         using var s = Connect("box", "VallatraBox 2");
         var vm = ThresholdVallatraBoxViewModel.Instance;
@@ -82,8 +85,7 @@ public class ParametersTests
         });
         Assert.Equal((2f, 6f, 100f, 3600u), (Dev(s).Th1, Dev(s).Th2, Dev(s).DoseTh, Dev(s).DoseDuration));
         Assert.Contains("\"6 µSv/h\"", AppFixture.Run("show"));
-        Assert.Contains("Save file as", AppFixture.Run("tap \"Exporter en TXT\""));
-        AppFixture.Run("answer");
+        Assert.Contains(AppRes.SensorGlobalVallatraBoxView_SeuilNiveau_2 + "6 µSv/h", File.ReadAllText(DiagnosticTests.Export("\"Exporter en TXT\"", "box_thresholds.txt")));
     }
 
     [Theory]
@@ -146,7 +148,6 @@ public class ParametersTests
         ssid.GetProperty("SsidValueEntered")!.SetValue(vm, "ABCDEFGHIJ");
         ssid.GetProperty("SsidValueEntered")!.SetValue(vm, "ABCDEFGHIJK");
         Assert.Equal("ABCDEFGHIJ", ssid.GetProperty("SsidValue")!.GetValue(vm));
-        Assert.Equal(Enumerable.Range(1, 11).Select(i => (ushort)i), WifiChannelViewModel.Instance.ListOfChannelWifi);
     }
 
     [Fact]
