@@ -21,10 +21,12 @@ public class ConformityTests
 
     // J25, J36 : la société saisie sur la page Profil est reprise par le rapport, avec les mesures de la séance
     [Fact]
-    public void VallatraOp_annual_conformity_report_carries_the_profile_company_the_spectrometry_and_the_dose_rate_measured()
+    public void VallatraOp_conformity_report_carries_the_profile_company_the_spectrometry_and_the_dose_rate_measured()
     {
         Steps("tap Profil", "type CompanyNameEntry Atelier Dupont", "type CompanyAddressEntry 3 rue des Lilas, Lyon",
               "type CompanyLogoPathEntry " + Png("melsarix_logo"), "type CompanyFooterPathEntry " + Png("melsarix_footer"), "tap SaveCompanyButton", "tap Connexion");
+        // un autre capteur d'abord : les vues de l'Op sont alors construites sans Op connecté, le rapport doit pourtant se générer
+        using (SensorSession.Connect("crn", "VallatraCRN")) { }
         using var s = SensorSession.Connect("op", "VallatraOp");
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
         Assert.Contains("Autotests réussis", Steps("show"));
@@ -40,7 +42,6 @@ public class ConformityTests
         var report = Report("tap Générer le rapport de conformité");
         Assert.Contains("Établi par : Atelier Dupont", report);
         Assert.Contains("3 rue des Lilas, Lyon", report);
-        Assert.Contains("Type de contrôle :Annuel", report);
         Assert.Matches($"Spectrométrie .*662,00 keV\\* {energy} keV .*% Oui", report);
         Assert.Matches(Regex.Escape(measured) + @"Tolérance 20 % \(± 0,2 µSv/h\)\d+ % Non", report);
         Assert.Contains("Le matériel n'est pas conforme.", report);

@@ -13,8 +13,7 @@ public partial class AssignVallatraOpSerialNumberPopUp : SfPopup
     public AssignVallatraOpSerialNumberPopUp()
     {
         InitializeComponent();
-        if (VallatraOpModel.Instance != null)
-            BindingContext = AutotestConformityVallatraOpViewModel.Instance;
+        BindingContext = AutotestConformityVallatraOpViewModel.Instance;
     }
 
     private void SaveSerialNumberButton_Clicked(object sender, EventArgs e)
