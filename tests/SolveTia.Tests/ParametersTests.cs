@@ -20,17 +20,17 @@ public class ParametersTests
     static SensorSession Connect(string model, string card, double seconds = 3) => SensorSession.Connect(model, card, seconds);
 
     [Fact]
-    public void J05_VallatraOp_card_and_reboot()
+    public async Task J05_VallatraOp_card_and_reboot()
     {
         using var s = Connect("op", "VallatraOp");
         var card = AppFixture.WaitFor("24:6F:28:A0:05:01");
         Assert.Contains("VallatraOp n° 0500-001205", card);
         Assert.DoesNotContain("Réinitialiser", card); // reset: internal licence only
         AppFixture.Run("tap Redémarrer");
-        AppFixture.Run("wait 6");
+        AppFixture.WaitFor("Le capteur redémarre");
         AppFixture.Run("tap Valider");
         // the sensor's own log line once it has rebooted (F4), as the app received it
-        Assert.Contains(MainThread.InvokeOnMainThreadAsync(() => GlobalSession.Instance.Sensor.LogsList.ToList()).Result, l => l.Contains("boot: product 05"));
+        Assert.Contains(await MainThread.InvokeOnMainThreadAsync(() => GlobalSession.Instance.Sensor.LogsList.ToList()), l => l.Contains("boot: product 05"));
     }
 
     [Fact]
