@@ -41,6 +41,7 @@ public class ConformityTests
 
         var report = Report("tap Générer le rapport de conformité");
         Assert.Contains("Établi par : Atelier Dupont", report);
+        Assert.Contains("Type de contrôle :Annuel", report);   // the Op has its serial number
         Assert.Contains("3 rue des Lilas, Lyon", report);
         Assert.Matches($"Spectrométrie .*662,00 keV\\* {energy} keV .*% Oui", report);
         Assert.Matches(Regex.Escape(measured) + @"Tolérance 20 % \(± 0,2 µSv/h\)\d+ % Non", report);
@@ -112,7 +113,8 @@ public class ConformityTests
         using var p = new NewProduct("rdetect", "VallatraLights", 4);
         Steps("tap ConformityButton", "wait 1", "tap Procédure de tests", "wait 3.5");
         Assert.Contains("Autotests réussis", Steps("show"));
-        Steps("type TheoricalEntry 8", "type CountingMeasureSfNumericIntegerTextBox 3", "tap CheckBoxUSB", "tap Démarrer la mesure", "wait 4.5");
+        // the variant of the connected Rdetect (USB) is ticked for the report
+        Steps("type TheoricalEntry 8", "type CountingMeasureSfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
         var measured = MeasuredValue(Steps("show"), "cps");
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Attribuer le numéro de série",
               "type maskedEdit 000555", "tap Enregistrer le numéro de série", "wait 7");

@@ -19,6 +19,7 @@ using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraBoxViewModels.C
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraCrnViewModels.ConformityVallatraCrnPopUpViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraLightsViewModels;
 using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraOpViewModels.ConformityVallatraOpPopUpViewModels;
+using SolveTia.ViewModels.ConformityViewModels;
 using SolveTia.ViewModels.DiagnosticSensorViewModels;
 using System;
 using System.Runtime.InteropServices;
@@ -67,7 +68,7 @@ namespace SolveTia.Sensors.Trames
                 // Première identification : la page de chargement laisse place aux paramètres du capteur
                 if (MainPage.GetInstance().MainFlexLayout.Content is Views.ConnectionViews.LoadingView)
                 {
-                    Device.BeginInvokeOnMainThread(() => { MainPage.GetInstance().GoParameterPage(null, null); });
+                    Device.BeginInvokeOnMainThread(async () => { MainPage.GetInstance().GoParameterPage(null, null); await ConformityMainViewModel.Instance.UpdateDatas(); });
                 }
 
             }
