@@ -8,7 +8,7 @@ namespace SolveTia.Views.ConformityViews.ConformityVallatraOpViews.ConformityVal
 
 public partial class ConformityVallatraOpReportPopUp : SfPopup
 {
-    public static ConformityVallatraOpReportPopUp Instance => _instance ?? new ConformityVallatraOpReportPopUp();
+    public static ConformityVallatraOpReportPopUp Instance => _instance ??= new ConformityVallatraOpReportPopUp();
 
     static ConformityVallatraOpReportPopUp _instance = new ConformityVallatraOpReportPopUp();
 
