@@ -5,7 +5,6 @@ using SensorSimulator;
 using SolveTia.Appli;
 using SolveTia.Datas.MeasuresDatas;
 using SolveTia.Utils.Converters;
-using SolveTia.ViewModels.ConformityViewModels.ConformityVallatraLightsViewModels;
 using SolveTia.Views.ConformityViews;
 using UglyToad.PdfPig;
 
