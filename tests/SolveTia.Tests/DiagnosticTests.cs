@@ -187,7 +187,7 @@ public class DiagnosticTests
         finally { Environment.SetEnvironmentVariable("SOLVETIA_WIFI_NETWORKS", null); }
     }
 
-    /// <summary>The VallatraWeb server's /api/alive on 127.0.0.1 (a free port); its base URL.</summary>
+    /// <summary>The VallatraWeb server's /api/alive on 127.0.0.1 (a free port), answering in 1 s; its base URL.</summary>
     static readonly Lazy<string> Alive = new(() =>
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -202,6 +202,7 @@ public class DiagnosticTests
             while (true)
             {
                 var ctx = await listener.GetContextAsync();
+                await Task.Delay(1000);   // a server across the network answers after the NTP server, as the diagnostic expects
                 ctx.Response.StatusCode = ctx.Request.Url.AbsolutePath == "/api/alive" ? 200 : 404;
                 ctx.Response.Close();
             }

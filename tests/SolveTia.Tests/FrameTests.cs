@@ -10,6 +10,9 @@ namespace SolveTia.Tests;
 /// <summary>Frame rules the new sensors' parsers rest on (jobs_devices.md §3.2–3.4).</summary>
 public class FrameTests
 {
+    /// <summary>The app runs first, as in the program: an identification opens its pages and its database (in the tests' data folder).</summary>
+    public FrameTests() => AppFixture.Run("show");
+
     static string Z(string text) => Convert.ToHexString(Encoding.ASCII.GetBytes(text)) + "00";
 
     /// <summary>Identification F0: common prefix (serial PP VV-increment, firmware 1.2.3.4, MAC) then the product's own tail.</summary>
