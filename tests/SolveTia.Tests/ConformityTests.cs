@@ -53,7 +53,10 @@ public class ConformityTests
         await Company("");
         using var p = new NewProduct("box", "VallatraBox");
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
-        Steps(CheckAll(4).Append("tap Terminer les contrôles").ToArray());
+        // the LED row, found by its caption, is ticked "non conforme"
+        var list = Steps("show");
+        var led = Regex.Matches(list[..list.IndexOf("\"Voyants lumineux (LED)\"")], @"^\s*CheckBox\b", RegexOptions.Multiline).Count;
+        Steps(CheckAll(4).Append($"tap CheckBox[{led + 1}]").Append("tap Terminer les contrôles").ToArray());
         Steps("type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
         var measured = MeasuredValue(Steps("show"), "µSv/h");
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Attribuer le numéro de série");
@@ -65,7 +68,9 @@ public class ConformityTests
         await Company("Fenbetor Test");
         var report = Report("tap Générer le rapport de conformité", close: false);
         Assert.Contains("Numéro de série : 0310-000888", report);
-        Assert.Contains("Le matériel est conforme.", report);
+        Assert.Contains("État du boîtier Oui", report);
+        Assert.Contains("LED Non", report);
+        Assert.Contains("Le matériel n'est pas conforme.", report);
 
         var pdf = Path.Combine(AppFixture.DataDir, "box-conformity.pdf");
         var xlsx = Path.Combine(AppFixture.DataDir, "box-conformity.xlsx");
@@ -81,7 +86,7 @@ public class ConformityTests
         var sheet = book.Worksheet(1);
         Assert.Equal("0310-000888", sheet.Cell("C17").GetString());
         Assert.Equal(measured, sheet.Cell("E22").GetString());
-        Assert.Equal("Le matériel est conforme.", sheet.Cell("A28").GetString());
+        Assert.Equal("Le matériel n'est pas conforme.", sheet.Cell("A28").GetString());
         // the conformity date written with the report is on the parameter page of the same run
         Assert.Matches($"Date de conformité\"\\s+Label #ContentText \"{DateTime.Now:dd/MM/yyyy}\"", Steps("tap ParameterButton", "show"));
     }
@@ -132,13 +137,14 @@ public class ConformityTests
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
         Steps(CheckAll(5).Append("tap Terminer les contrôles").ToArray());
         Steps("type TheoricalEntry 0.15", "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
-        Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "tap Attribuer le numéro de série",
+        Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "type Editor Batterie remplacée", "tap Attribuer le numéro de série",
               "type maskedEdit 000444", "tap Enregistrer le numéro de série", "wait 7");
         Assert.Equal(444, p.Sensor.Increment);
         var report = Report("tap Générer le rapport de conformité");
         Assert.Contains("Numéro de série : 0620-000444", report);
         Assert.Matches(@"0,15 μSv/h\* \d+,\d+ ± \d+,\d+ µSv/hTolérance 20 % \(± 0,03 µSv/h\)\d{1,2} % Oui", report);
         Assert.Contains("Bluetooth Oui", report);
+        Assert.Contains("Commentaires :\nBatterie remplacée", report);
         Assert.Contains("Le matériel est conforme.", report);
     }
 

@@ -173,8 +173,9 @@ public class ParametersTests
         var box = (OldBox)s.Sim.Device;
         AppFixture.Run("type 5 8");
         AppFixture.Run("type 1 2,5");
-        AppFixture.Run("tap Envoyer");
-        AppFixture.Run("wait 5");
+        var ack = AppFixture.Run("tap Envoyer") + AppFixture.Run("wait 5");
+        Assert.Contains(Resources.Strings.AppRes.datas_save, ack); // the box's acknowledgement (FF FF 02)
+        AppFixture.Run("tap Valider");
         Assert.Contains("\"2,5 µSv/h\"", AppFixture.Run("show"));
         Assert.Equal((2.5, 8.0), (box.TH1, box.TH2));
 

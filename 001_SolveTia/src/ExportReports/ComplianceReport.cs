@@ -553,6 +553,11 @@ namespace SolveTia.ExportReports
             {
                 sheet["A34"].Text = AutotestConformityVallatraCrnViewModel.Instance.Comments;
             }
+
+            if (SolveTia.Utils.Helpers.SensorsChecker.IsRadNextGen())
+            {
+                sheet["A32"].Text = AutotestConformityRadNextGenViewModel.Instance.Comments;
+            }
         }
 
         private void SetDosimetryReference(IWorksheet sheet)

@@ -48,6 +48,11 @@ public class VallatraBoxOldSettingsToSend {
     public int LastCalibration {get;set;}
 
     /// <summary>
+    /// Constructeur de la lecture d'un Ack : part des valeurs sauvegardées de la VallatraBox, le JSON de l'Ack étant incomplet
+    /// </summary>
+    public VallatraBoxOldSettingsToSend() : this(VallatraBoxOld.VallatraBoxOldModel.Instance.BOldSettings) { }
+
+    /// <summary>
     /// Constructeur de VallatraBox send settings
     /// Initialiser avec les valeurs de VallatraBox qui ont été centralisés dans le constructeur VallatraBoxSettings
     /// </summary>

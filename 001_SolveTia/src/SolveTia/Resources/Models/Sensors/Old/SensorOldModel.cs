@@ -29,7 +29,8 @@ namespace SolveTia.Sensors.Old
             VallatraOpSettingsID,
             DatasID,
             BoxDatasID,
-            BoxSettingsID
+            BoxSettingsID,
+            BoxAckID
         };
 
         public abstract string VID { get; }
