@@ -1,5 +1,6 @@
 using SensorSimulator;
 using SolveTia.Appli;
+using SolveTia.Components.Dialogs;
 using SolveTia.Resources.Strings;
 using SolveTia.Sensors.Trames;
 using SolveTia.ViewModels.ParametersViewModels.ParametersRadNextGenViewModels;
@@ -173,8 +174,9 @@ public class ParametersTests
         var box = (OldBox)s.Sim.Device;
         AppFixture.Run("type 5 8");
         AppFixture.Run("type 1 2,5");
-        var ack = AppFixture.Run("tap Envoyer") + AppFixture.Run("wait 5");
-        Assert.Contains(Resources.Strings.AppRes.datas_save, ack); // the box's acknowledgement (FF FF 02)
+        OnMain(AlertDialogPopupViewModel.Instance.ClosePopup).Wait(); // an alert another test left open
+        Assert.Contains("[popup] AlertDialogPopup", AppFixture.Run("tap Envoyer") + AppFixture.Run("wait 5"));
+        Assert.Contains(AppRes.datas_save, AppFixture.Run("show").Split("[popup] AlertDialogPopup")[1]); // the box's acknowledgement (FF FF 02)
         AppFixture.Run("tap Valider");
         Assert.Contains("\"2,5 µSv/h\"", AppFixture.Run("show"));
         Assert.Equal((2.5, 8.0), (box.TH1, box.TH2));
