@@ -128,7 +128,7 @@ public class DiagnosticTests
         Assert.Equal(bad, WiFiAvailableNetworkManager.ContainsBadFrequence(list, bands));
     }
 
-    [Theory]   // RSSI classes of the single access point; two access points are undecided
+    [Theory]   // RSSI classes of the single access point, or of access points of one strength; two strengths are undecided
     [InlineData("*N:-30", "DiagnosticMainView_TableText_Excellent", "green")]
     [InlineData("*N:-31", "DiagnosticMainView_TableText_VeryGood", "green")]
     [InlineData("*N:-67", "DiagnosticMainView_TableText_VeryGood", "green")]
@@ -138,6 +138,7 @@ public class DiagnosticTests
     [InlineData("*N:-80", "DiagnosticMainView_TableText_Bad", "red")]
     [InlineData("*N:-81", "DiagnosticMainView_TableText_Unuseable", "red")]
     [InlineData("*N:-40;N:-75", "indecis", "orange")]
+    [InlineData("*N:-40;N:-40", "DiagnosticMainView_TableText_VeryGood", "green")]
     public async Task Signal_rule(string networks, string key, string color)
     {
         var (c, text) = NetworkTester.TestSignal(await Networks(networks));
