@@ -85,6 +85,7 @@ namespace SolveTia.ExportReports
             else
             {
                 templatePath = "SolveTia.ExportReports.ComplianceReportTemplates.TemplatesEn.";
+                language = "en";
             }
 
 
