@@ -83,6 +83,7 @@ public class CalibrationTests
         Assert.Equal(GlobalSession.Instance.Sensor.SerialNumber, ws.Cell("C4").GetString());
         Assert.Equal("0,3", ws.Cell("E13").GetString());
         Assert.Equal(m.AverageDoseRate.ToString("0.00", Fr), ws.Cell("F13").GetString());
+        Assert.Equal(m.CumulativeDose.SetCumulativeDoseUnity(), ws.Cell("J13").GetString()); // with its unit
     }
 
     [Fact]

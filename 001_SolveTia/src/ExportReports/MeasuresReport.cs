@@ -79,9 +79,8 @@ namespace SolveTia.ExportReports
 				sheet[$"G{index}"].Text = SelectedMeasure[i].ConfidenceIntervalAverageDoseRate.FormatToString();
 				sheet[$"H{index}"].Text = $"{SelectedMeasure[i].Error} %";
 				sheet[$"I{index}"].Text = $"{SelectedMeasure[i].Duration} s";
-				sheet[$"J{index}"].Text = SelectedMeasure[i].CumulativeDose.FormatToString();
+				sheet[$"J{index}"].Text = SelectedMeasure[i].CumulativeDose.SetCumulativeDoseUnity();
 				sheet[$"K{index}"].Text = SelectedMeasure[i].IntervalCumulativeDose.FormatToString();
-				sheet[$"L{index}"].Text = SelectedMeasure[i].CumulativeDose.SetCumulativeDoseUnity();
 
 				if (SelectedMeasure[i].CurrentState.ToString() == "COMPLIANT")
 					sheet[$"L{index}"].Text = SolveTia.Resources.Strings.AppRes.yes;
