@@ -124,7 +124,7 @@ public partial class MainPage : ContentPage
     public void GoParameterPage(object sender, EventArgs e)
     {
         SetButtonsAccordingSensor();
-        ParameterMainView.ParameterPage ??= GetSensorParameterView();
+        ParameterMainView.ParameterPage = GetSensorParameterView();
         // La page reste la même d'une connexion à l'autre : elle se met à jour avec la dernière identification
         if (SensorsChecker.IsVallatraOp()) ParametersVallatraOpMainViewModel.Instance.UpdateAll();
         else if (SensorsChecker.IsVallatraBox()) ParameterVallatraBoxMainViewModel.Instance.UpdateAll();
