@@ -200,7 +200,7 @@ namespace SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModel
             {
                 IsVisibleMessageDoseRateLevel1 = false;
                 IsVisibleMessageDoseRateLevel2 = false;
-                _isActivateSendButton = true;
+                _isActivateSendButton = CumulativeDoseLevel1 < CumulativeDoseLevel2;
             }
             UpdateSendButton();
         }
@@ -216,7 +216,7 @@ namespace SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModel
             {
                 IsVisibleMessageDoseRateLevel2 = false;
                 IsVisibleMessageDoseRateLevel1 = false;
-                _isActivateSendButton= true;
+                _isActivateSendButton = CumulativeDoseLevel1 < CumulativeDoseLevel2;
             }
             UpdateSendButton();
         }
@@ -244,7 +244,7 @@ namespace SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModel
             {
                 IsVisibleMessageCumulativeDoseLevel1 = false;
                 IsVisibleMessageCumulativeDoseLevel2 = false;
-                _isActivateSendButton = true;
+                _isActivateSendButton = DoseRateLevel1 < DoseRateLevel2;
             }
             UpdateSendButton();
         }
@@ -260,7 +260,7 @@ namespace SolveTia.ViewModels.ParametersViewModels.ParametersVallatraOpViewModel
             {
                 IsVisibleMessageCumulativeDoseLevel2 = false;
                 IsVisibleMessageCumulativeDoseLevel1 = false;
-                _isActivateSendButton = true;
+                _isActivateSendButton = DoseRateLevel1 < DoseRateLevel2;
             }
             UpdateSendButton();
         }
