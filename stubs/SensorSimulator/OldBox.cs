@@ -69,7 +69,7 @@ public sealed class OldBox : SimDevice
     {
         JObject o;
         try { o = JObject.Parse(json); } catch (JsonException) { return; }
-        if (RefuseWrites) return; // no ack: the app reports the write as not saved
+        if (RefuseWrites) { SendFrame(0x02, JsonConvert.SerializeObject(new { factor = Factor, TH1, TH2 })); return; } // acknowledged with the values kept
         double D(string k, double v) => o[k] is { Type: JTokenType.Float or JTokenType.Integer } t ? (double)t : v;
         string S(string k, string v) => o[k] is { Type: JTokenType.String } t ? (string)t! : v;
         Factor = D("factor", Factor); TH1 = D("TH1", TH1); TH2 = D("TH2", TH2);

@@ -181,6 +181,12 @@ public class ParametersTests
         Assert.Contains("\"2,5 µSv/h\"", AppFixture.Run("show"));
         Assert.Equal((2.5, 8.0), (box.TH1, box.TH2));
 
+        box.RefuseWrites = true; // the box acknowledges with the thresholds it kept
+        AppFixture.Run("type 2,5 3");
+        Assert.Contains(AppRes.datas_not_save, (AppFixture.Run("tap Envoyer") + AppFixture.Run("wait 5") + AppFixture.Run("show")).Split("[popup] AlertDialogPopup").Last());
+        AppFixture.Run("tap Valider");
+        box.RefuseWrites = false;
+
         var ssid = "LAB" + Environment.TickCount64 % 100000;
         AppFixture.Run("type NameOfWifiNetwork " + ssid);
         AppFixture.Run("type PasswordOfWifiNetwork court");

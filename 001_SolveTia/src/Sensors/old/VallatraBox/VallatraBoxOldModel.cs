@@ -325,23 +325,23 @@ public class VallatraBoxOldModel : SensorOldModel
         // Vérification ici
 
         bool _isDataEquals = true;
-        if (boxSettings.Factor != boxSettings.Factor) //IEEE754 single (32-bit) - 4 bytes
+        if (boxSettings.Factor != boxSettingsToSend.Factor) //IEEE754 single (32-bit) - 4 bytes
         {
             _isDataEquals = false;
         }
-        else if (boxSettings.TH1 != boxSettings.TH1)
+        else if (boxSettings.TH1 != boxSettingsToSend.TH1)
         {
             _isDataEquals = false;
         }
-        else if (boxSettings.TH2 != boxSettings.TH2)
+        else if (boxSettings.TH2 != boxSettingsToSend.TH2)
         {
             _isDataEquals = false;
         }
-        else if(!boxSettings.Distant.Equals(boxSettings.Distant))
+        else if(!boxSettings.Distant.Equals(boxSettingsToSend.Distant))
         {
             _isDataEquals = false;
         }
-        else if(!boxSettings.Local.Equals(boxSettings.Local))
+        else if(!boxSettings.Local.Equals(boxSettingsToSend.Local))
         {
             _isDataEquals = false;
         }
