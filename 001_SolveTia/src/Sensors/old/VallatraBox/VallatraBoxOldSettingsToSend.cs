@@ -67,6 +67,7 @@ public class VallatraBoxOldSettingsToSend {
         Distant= bs.Distant;
         Local= bs.Local;
         ZeroKey = bs.ZeroKey;
+        WebApp = bs.WebApp;
         DoseTh = bs.DoseTh;
         DoseDuration = bs.DoseDuration;
         LastCalibration = bs.LastCalibration;
