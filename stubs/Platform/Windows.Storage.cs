@@ -79,12 +79,12 @@ namespace Windows.Storage.Streams
         }
     }
 
-    public interface IRandomAccessStream : IDisposable { ulong Size { get; } }
+    public interface IRandomAccessStream : IDisposable { ulong Size { get; set; } }
 
     internal sealed class RandomAccessStream(Stream stream) : IRandomAccessStream
     {
         internal readonly Stream Stream = stream;
-        public ulong Size => (ulong)Stream.Length;
+        public ulong Size { get => (ulong)Stream.Length; set => Stream.SetLength((long)value); }
         public void Dispose() => Stream.Dispose();
     }
 }

@@ -214,11 +214,15 @@ public class SaveStreamService
         // If a file is selected, save the stream to the selected location
         if (file is not null)
         {
-            IRandomAccessStream randomAccessStream = await file.OpenAsync(FileAccessMode.ReadWrite);
-            Stream fileStream = randomAccessStream.AsStream();
-
-            await stream.CopyToAsync(fileStream);
-            fileStream.Flush();
+            using (IRandomAccessStream randomAccessStream = await file.OpenAsync(FileAccessMode.ReadWrite))
+            {
+                randomAccessStream.Size = 0;
+                using (Stream fileStream = randomAccessStream.AsStream())
+                {
+                    await stream.CopyToAsync(fileStream);
+                    fileStream.Flush();
+                }
+            }
             var filestatus = await CachedFileManager.CompleteUpdatesAsync(file);
 
             if (filestatus is FileUpdateStatus.Complete)
