@@ -67,7 +67,17 @@ public class UsbVallatraBoxService
         _ComPort.DataBits = 8;
         _ComPort.StopBits = System.IO.Ports.StopBits.One;
 
-        _ComPort.Open();
+        try
+        {
+            _ComPort.Open();
+        }
+        catch (Exception)
+        {
+            IsVallatraBoxFind = false;
+            Components.Dialogs.NoSensorDetectedDialogViewModel.Instance.OpenPopup(Resources.Strings.AppRes.NoSensorDetectedDialog_Title_NoVallatraBox, Resources.Strings.AppRes.NoSensorDetectedDialog_CheckText_VerifyVallatraBoxCorrectlyConnected, false);
+            GlobalSession.Instance.GlobalOldSensor = null;
+            return;
+        }
 
         await Task.Delay(1000);
 
