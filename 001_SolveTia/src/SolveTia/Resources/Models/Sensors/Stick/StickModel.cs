@@ -80,6 +80,7 @@ namespace SolveTia.Sensors.Stick
                 trameEnCours = trameEnCours.Substring(list[1]);
 
                 await ProcessStickEtFlyastick(tousEnCours);
+                CollectDatas();
             }
         }
 
@@ -138,7 +139,7 @@ namespace SolveTia.Sensors.Stick
                         trame = trame.Substring(index);
                     }
 
-                    if ((trame[0].ToString() + trame[1].ToString() + trame[2].ToString()) == "C1,")
+                    if (trame.StartsWith("C1,", StringComparison.Ordinal))
                     {
                         string[] array = trame.Split(',');
                         if (array.Length == 10)
