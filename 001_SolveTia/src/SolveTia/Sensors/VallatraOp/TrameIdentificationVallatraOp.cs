@@ -120,7 +120,7 @@ namespace SolveTia.Sensors.VallatraOp
                     if (index >= 0 && tabrem.Skip(index).ToArray().Length > 1)
                     {
                         int iter = Convert.ToInt32(tabrem[index + 1]);
-                        if (tabrem.Count(t => t == '\0') >= iter + 1)
+                        if (tabrem.Count(t => t == '\0') >= iter + (tab[1] == 2 ? 2 : 1))
                         {
                             return true;
                         }
