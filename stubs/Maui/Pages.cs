@@ -1,4 +1,5 @@
-// Stand-in for Microsoft.Maui.Controls.Application / Page / ContentPage (headless; a page has a fixed 1280x800 window size).
+// Stand-in for Microsoft.Maui.Controls.Application / Page / ContentPage / Window (headless; a page has a fixed 1280x800 window size,
+// and no platform window stands behind the application: Windows is empty).
 namespace Microsoft.Maui.Controls
 {
     public partial class Page : VisualElement
@@ -78,10 +79,25 @@ namespace Microsoft.Maui.Controls
         ResourceDictionary resources;
         public ResourceDictionary Resources { get => resources ??= new ResourceDictionary(); set => resources = value; }
 
+        public IReadOnlyList<Window> Windows { get; } = new List<Window>();
+
         public override IEnumerable<Element> GetVisualChildren() => ContentHelper.One(MainPage);
 
         protected virtual void OnStart() { }
         protected virtual void OnSleep() { }
         protected virtual void OnResume() { }
+    }
+
+    public class Window : Element
+    {
+        public IElementHandler Handler { get; set; }
+    }
+}
+
+namespace Microsoft.Maui
+{
+    public interface IElementHandler
+    {
+        object PlatformView { get; }
     }
 }

@@ -28,7 +28,15 @@ public static class ExportCalibrationReportService
 
     public static async void DisplayAlert(string s)
     {
-        await new ContentDialog { Title = "Erreur", Content = s, CloseButtonText = "Terminer" }.ShowAsync();
+        try
+        {
+            var window = Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault()?.Handler?.PlatformView as Microsoft.UI.Xaml.Window;
+            await new ContentDialog { Title = "Erreur", Content = s, CloseButtonText = "Terminer", XamlRoot = window?.Content?.XamlRoot }.ShowAsync();
+        }
+        catch (Exception e)
+        {
+            Debug.WriteLine(e);
+        }
     }
     
 
