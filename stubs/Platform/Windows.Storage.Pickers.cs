@@ -1,6 +1,6 @@
 // Stand-in for Windows.Storage.Pickers (FileSavePicker, FileOpenPicker, PickerLocationId): the headless host asks for the path
 // (`answer <path>`; an empty answer cancels). The save picker offers $SOLVETIA_FILES_DIR (default: the user's Documents) + the
-// suggested name + the first extension of FileTypeChoices.
+// suggested name + the first extension of FileTypeChoices. WinRT.Interop.InitializeWithWindow: no window to tie a picker to here.
 using Microsoft.Maui.Controls.Headless;
 
 namespace Windows.Storage.Pickers
@@ -52,5 +52,13 @@ namespace Windows.Storage.Pickers
             string path = global::System.IO.Path.GetFullPath(answer.Trim(), PickerFolder.Path);
             return File.Exists(path) ? new StorageFile(path) : null;
         }
+    }
+}
+
+namespace WinRT.Interop
+{
+    public static class InitializeWithWindow
+    {
+        public static void Initialize(object target, nint hwnd) { }
     }
 }

@@ -78,6 +78,8 @@ public class AppSettings
             SuggestedStartLocation = PickerLocationId.Desktop
         };
         openPicker.FileTypeFilter.Add("*");
+        nint hwnd = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+        WinRT.Interop.InitializeWithWindow.Initialize(openPicker, hwnd);
 
         StorageFile file = await openPicker.PickSingleFileAsync();
         if (file != null)

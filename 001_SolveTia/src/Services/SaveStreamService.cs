@@ -209,6 +209,8 @@ public class SaveStreamService
     public async Task<bool> SaveFile(MemoryStream stream,FileSavePicker savePicker)
     {
         // Show the save file picker
+        nint hwnd = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+        WinRT.Interop.InitializeWithWindow.Initialize(savePicker, hwnd);
         StorageFile? file = await savePicker.PickSaveFileAsync();
 
         // If a file is selected, save the stream to the selected location

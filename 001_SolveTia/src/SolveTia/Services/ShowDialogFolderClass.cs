@@ -17,6 +17,8 @@ public static class ShowDialogFolderClass
             SuggestedFileName = name
         };
         savePicker.FileTypeChoices.Add(extension.TrimStart('.'), new List<string> { extension });
+        nint hwnd = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+        WinRT.Interop.InitializeWithWindow.Initialize(savePicker, hwnd);
 
         return await savePicker.PickSaveFileAsync();
     }
