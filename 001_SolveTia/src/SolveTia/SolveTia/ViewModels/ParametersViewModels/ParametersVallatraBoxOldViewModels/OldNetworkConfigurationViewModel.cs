@@ -538,6 +538,7 @@ namespace SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewM
             SelectedNetwork.Update();
             SolveTiaListOfNetworks.Clear();
             GetWifiList();
+            VerifyWifisSelected();
             EditValidationMessage = AppRes.edit_wifi_save;
             await Task.Delay(2000);
             NetworkModificationPopUp.Instance.Dismiss();
