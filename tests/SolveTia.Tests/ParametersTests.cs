@@ -165,6 +165,8 @@ public class ParametersTests
         await OnMain(() => { op.UserId = "42"; op.OperatorName = "Dupont"; return op.SendUserToSensor(); });
         Assert.Equal((42u, "Dupont"), (Dev(s).UserId, Dev(s).UserName));
         Assert.Equal(Resources.Strings.AppRes.OperatorRadNextGenView_ValidationMessage_OperatorSuccesfulRegister, op.ValidationMessage);
+        await OnMain(() => { op.UserId = ""; return op.SendUserToSensor(); }); // no user id: nothing sent
+        Assert.Equal(AppRes.OperatorRadNextGenView_ValidationMessage_ErrorDuringSave, op.ValidationMessage);
     }
 
     [Fact]

@@ -36,8 +36,13 @@ namespace SolveTia.ViewModels.ParametersViewModels.ParametersRadNextGenViewModel
         {
             if (!string.IsNullOrEmpty(OperatorName))
             {
+                if (!uint.TryParse(UserId, out uint userId))
+                {
+                    ValidationMessage = AppRes.OperatorRadNextGenView_ValidationMessage_ErrorDuringSave;
+                    return;
+                }
                 await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.Serialize(0xde, null, null));
-                await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.SerializeOperator(uint.Parse(UserId), OperatorName));
+                await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.SerializeOperator(userId, OperatorName));
                 await Task.Delay(1000);
                 await ResultOfOperatorSender();
                 await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.Serialize(0xd2, null, null));
