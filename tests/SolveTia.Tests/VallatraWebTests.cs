@@ -124,6 +124,9 @@ public class VallatraWebTests : IClassFixture<VallatraWebServer>
         var after = AppFixture.Run("show");
         Assert.Contains("Se connecter", after);
         Assert.Equal("", AppSettings.Select().VallatraWebCookie);
+        using var me = new HttpRequestMessage(HttpMethod.Get, _url + "/api/rest/users/me");
+        me.Headers.Add("Cookie", settings.VallatraWebCookie);
+        Assert.Equal(HttpStatusCode.Unauthorized, new HttpClient().Send(me).StatusCode); // the server's session is over too
         Assert.Contains("[browser] " + _url + "/reset-password", AppFixture.Run("tap Mot de passe oublié ?"));
         AppFixture.Run("tap close.png");
     }

@@ -70,6 +70,14 @@ namespace SolveTia.VallatraWeb
             request.Headers.Add("Cookie", AppSettings.Select().VallatraWebCookie);
             request.ContentType = "application/json";
             request.Method = "POST";
+            request.ContentLength = 0;
+            try
+            {
+                using (request.GetResponse()) { }
+            }
+            catch (WebException)
+            {
+            }
             
             // On vides les différents paramètres de l'application relatifs à VallatraWeb
             var appSettings = AppSettings.Select();
