@@ -282,7 +282,7 @@ namespace SolveTia.ViewModels.CalibrationViewModels
                     await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.SerializeDoseRateFactor((byte)MessageType.Sensor_RCF_Flt, Convert.ToSingle(NewCalibrationFactor)));
                     await Task.Delay(2000);
                 }
-                if (ResultOfFactorDoseRateSender().Result)
+                if (await ResultOfFactorDoseRateSender())
                 {
                     UpdateActualFactor();
                     ValidationText = "";
