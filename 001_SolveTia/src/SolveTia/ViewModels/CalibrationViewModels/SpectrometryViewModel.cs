@@ -254,7 +254,7 @@ namespace SolveTia.ViewModels.CalibrationViewModels
             await Task.Delay(1000);
             await GlobalSession.Instance.UsbService.SendToSensor(TramesService.Instance.SerializeEnergyAndDoserateFactor((byte)MessageType.Sensor_RCF_Flt, Convert.ToDouble(NewFactorValue), double.NaN));
             await Task.Delay(2500);
-            if (ResultOfFactorEnergySender().Result)
+            if (await ResultOfFactorEnergySender())
             {
                 await Task.Delay(1000);
                 UpdateActualFactor();
