@@ -121,7 +121,7 @@ namespace SolveTia.ViewModels.ConnectivityViewModels.ConnectivityVallatraOpViewM
             ValidationText = AppRes.data_restitution_registration;
             await Task.Delay(2000);
 
-            if (ResultOfDataRestitutionMode().Result == true)
+            if (await ResultOfDataRestitutionMode() == true)
             {
                 ValidationText = AppRes.datas_restitution_validation;
                 await Task.Delay(2000);
