@@ -129,11 +129,19 @@ public class NetworkModificationPopUpViewModel : BaseViewModel
                 SelectedSsidHasError = WifiNetworkService.VerifyIfSsidCanBeAddToTheList(SelectedNetworkSSID).hasError;
                 SelectedSsidError = WifiNetworkService.VerifyIfSsidCanBeAddToTheList(SelectedNetworkSSID).strings;
             }
+            else
+            {
+                SelectedSsidHasError = false;
+            }
 
             if (SelectedNetworkPassword != SelectedNetwork.Password)
             {
                 SelectedPasswordHasError = WifiNetworkService.VerifyIfPwdCanBeAddToTheList(SelectedNetworkPassword).hasError;
                 SelectedPasswordError = WifiNetworkService.VerifyIfPwdCanBeAddToTheList(SelectedNetworkPassword).strings;
+            }
+            else
+            {
+                SelectedPasswordHasError = false;
             }
 
 
