@@ -339,7 +339,7 @@ public class DatasViewModel : BaseViewModel
         {
             LabelErrorSelectedCalibration = false;
             var WasAttemptExport = Services.ExportCalibrationReportService.CreateCalibrationReportExcelAndPdf(IsPDF);
-            await UpdateLastCalibration(WasAttemptExport.Result);
+            await UpdateLastCalibration(await WasAttemptExport);
         }
         else
         {
@@ -483,10 +483,13 @@ public class DatasViewModel : BaseViewModel
     {
         try
         {
-            timer = new();
-            timer.Interval = 60000;
-            timer.AutoReset = false;
-            timer.Elapsed += OnTimeEvent;
+            if (timer == null)
+            {
+                timer = new();
+                timer.Interval = 60000;
+                timer.AutoReset = false;
+                timer.Elapsed += OnTimeEvent;
+            }
             timer.Start();
         }
         catch (Exception)
