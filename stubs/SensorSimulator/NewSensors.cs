@@ -407,7 +407,7 @@ public sealed class NewSensor : SimDevice
                 Port.Send(new Fb(0xD2).U8(0).U32(0).I32(Now).U32((uint)cps).F32((float)(_meanCps * NoiseFactor)).Bytes);
                 break;
             case "radnextgen":
-                Port.Send(new Fb(0xD2).U8(0).U8(0b1000_0000).I32(Now).I32(1).I32(cps).F64(rate)
+                Port.Send(new Fb(0xD2).U8(0).U8(0b1000_0000).I32(Now).I32(cps).I32(1).F64(rate)
                     .Raw(BitConverter.GetBytes(CumulatedCounts)).F64(CumulatedDose).F32((float)temp).U8(Battery).Bytes);
                 break;
             case "rdetect":

@@ -95,19 +95,22 @@ public class FrameTests
     [Fact]
     public async Task A_frame_that_cannot_be_read_clears_the_buffer_and_the_app_sends_DE_then_FE()
     {
-        static byte[] Datas(int divisor, int counts) =>
-            [0xD2, 0, 0, .. BitConverter.GetBytes(1700000000), .. BitConverter.GetBytes(divisor), .. BitConverter.GetBytes(counts), .. new byte[29]];
+        static byte[] Datas(int counts, int seconds) =>
+            [0xD2, 0, 0, .. BitConverter.GetBytes(1700000000), .. BitConverter.GetBytes(counts), .. BitConverter.GetBytes(seconds), .. new byte[29]];
         using var sensor = await RawSensor.Plug();
-        sensor.Port.Send(Ident(1, 0x06, 7, "0000803F 00F15365 00F15365 64 07000000" + Z("Alice")));
-        AppFixture.Run("wait 0.5");
-
-        sensor.Port.Send(Datas(0, 40)); // divisor 0: the parser throws
+        sensor.Port.Send([0xF4]); // a reply before any identification: no sensor to hand it to
         AppFixture.Run("wait 0.5");
         Assert.Equal(new byte[] { 0xDE, 0xFE }, sensor.Port.Read(200));
 
-        sensor.Port.Send(Datas(1, 42));
+        sensor.Port.Send(Ident(1, 0x06, 7, "0000803F 00F15365 00F15365 64 07000000" + Z("Alice")));
+        AppFixture.Run("wait 0.5");
+        sensor.Port.Send(Datas(84, 2));
         AppFixture.Run("wait 0.5");
         Assert.Equal(42, RadNextGenModel.Instance.Cps);
+
+        sensor.Port.Send(Datas(0, 1)); // no count in that second
+        AppFixture.Run("wait 0.5");
+        Assert.Equal(0, RadNextGenModel.Instance.Cps);
     }
 
     /// <summary>A bare pseudo-terminal listed as a new sensor, connected through the app's UsbService; the test writes the device's bytes.</summary>

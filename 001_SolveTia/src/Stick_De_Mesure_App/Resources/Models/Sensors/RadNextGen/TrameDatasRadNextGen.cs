@@ -32,7 +32,7 @@ namespace SolveTia.Sensors.RadNextGen
                 Timestamp = BitConverter.ToInt32((tab.Skip(3).Take(4)).ToArray(), 0);
                 countings = BitConverter.ToInt32((tab.Skip(7).Take(4)).ToArray(), 0);
                 time = BitConverter.ToInt32((tab.Skip(11).Take(4)).ToArray(), 0);
-                cps = time / countings;
+                cps = time != 0 ? countings / time : 0;
                 RadNextGenModel.Instance.DoseRate = BytesConverters.ConvertBytesArrayToDouble(tab, 15, 8);
                 RadNextGenModel.Instance.CumulativeCounts = BitConverter.ToInt32((tab.Skip(23).Take(8)).ToArray(), 0);
                 RadNextGenModel.Instance.CumulativeDose = BytesConverters.ConvertBytesArrayToDouble(tab, 31, 8);
