@@ -4,6 +4,6 @@ public static class TimeConverter
 {
     public static int ConvertNanoSecondsToMicroSeconds(this int nanosecond)
     {
-        return (nanosecond / 10);
+        return (nanosecond / 1000);
     }
 }
