@@ -17,7 +17,7 @@ namespace SolveTia.Sensors.VallatraLights.RDetect
 
                 OperatingMode = (SENSOR_OPERATING_MODE)(Convert.ToInt32(tab[1]) == 0 ? SENSOR_OPERATING_MODE.MODE_NORMAL : SENSOR_OPERATING_MODE.MODE_AIRPLUG);
                 Statut = (SENSOR_STATUT)(Convert.ToInt32(BytesConverters.ConvertBytesArraytoString(tab, 2, 4, t => $@"{t:X}"), 16) == 0 ? SENSOR_STATUT.STATUT_OK : SENSOR_STATUT.STATUT_KO);
-                Timestamp = Convert.ToInt32(BytesConverters.ConvertBytesArraytoString(tab, 6, 4, t => $@"{t:X}"), 16);
+                Timestamp = Convert.ToInt32(BytesConverters.ConvertBytesArraytoString(tab, 6, 4, t => $@"{t:X2}"), 16);
                 Cps = Convert.ToInt32(tab[10]);
 
                 Size = 14;
