@@ -35,6 +35,13 @@ namespace SolveTia.Sensors.VallatraLights.RDetect
                         return;
                     }
 
+                    if (!tab.Skip(22).Any(t => t == 0))
+                    {
+                        _rDetect = null;
+                        Size = 0;
+                        return;
+                    }
+
                     _rDetect.ChannelWifi = tab[19];
                     var numeroConnectionTab = tab.Skip(20).Take(2).ToArray();
                     _rDetect.NumberOfConnection = BitConverter.ToUInt16(numeroConnectionTab);
