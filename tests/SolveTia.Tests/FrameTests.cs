@@ -77,6 +77,7 @@ public class FrameTests
     [InlineData(0x03, 70)] // VallatraBox, in the URL
     [InlineData(0x03, 95)] // VallatraBox, in the Wi-Fi list
     [InlineData(0x0B, 20)] // RLight, before the SSID
+    [InlineData(0x0B, 22)] // RLight, in the SSID, after a connection count with a zero byte
     public async Task A_frame_split_over_two_reads_is_read_once_it_is_whole(byte product, int cut)
     {
         var frame = product == 0x03

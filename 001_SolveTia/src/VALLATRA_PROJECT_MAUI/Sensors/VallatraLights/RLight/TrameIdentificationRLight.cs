@@ -29,6 +29,13 @@ namespace SolveTia.Sensors.VallatraLights.RLight
 
                     if (ProtocolVersionComparer.IsAboveFirstProtocolVersion(_rLight))
                     {
+                        if (!tab.Skip(21).Any(t => t == 0))
+                        {
+                            _rLight = null;
+                            Size = 0;
+                            return;
+                        }
+
                         _rLight.ChannelWifi = tab[18];
                         var numeroConnectionTab = tab.Skip(19).Take(2).ToArray();
                         _rLight.NumberOfConnection = BitConverter.ToUInt16(numeroConnectionTab);
