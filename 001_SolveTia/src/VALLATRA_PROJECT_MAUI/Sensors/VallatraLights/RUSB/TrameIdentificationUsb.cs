@@ -31,6 +31,12 @@ namespace SolveTia.Sensors.VallatraLights.RUSB
                     return;
                 }
 
+                if (tab.Length < 21)
+                {
+                    Size = 0;
+                    return;
+                }
+
                 _rUsb.ChannelWifi = tab[18];
                 var numeroConnectionTab = tab.Skip(19).Take(2).ToArray();
                 _rUsb.NumberOfConnection = BitConverter.ToUInt16(numeroConnectionTab);
