@@ -135,7 +135,10 @@ public class ConformityTests
         await Company("Fenbetor Test");
         using var p = new NewProduct("radnextgen", "RadConnect");
         Steps("tap ConformityButton", "wait 1", "tap Vérifier les contrôles", "tap Procédure de tests", "wait 3.5");
-        Steps(CheckAll(5).Append("tap Terminer les contrôles").ToArray());
+        Steps(CheckAll(5).ToArray());
+        // the state of the box (first line) ticked "non conforme", the other controls valid: not conform
+        Assert.Contains("Conclusion : matériel non conforme", Steps("tap CheckBox[1]", "show"));
+        Steps("tap CheckBox[0]", "tap Terminer les contrôles");
         Steps("type TheoricalEntry 0.15", "type DosimetrySfNumericIntegerTextBox 3", "tap Démarrer la mesure", "wait 4.5");
         Steps("tap Éditer le rapport de conformité", "tap SfCheckBox[0]", "tap Non défini", "type Editor Batterie remplacée", "tap Attribuer le numéro de série",
               "type maskedEdit 000444", "tap Enregistrer le numéro de série", "wait 7");

@@ -25,7 +25,7 @@ public class CheckListConformityRadNextGenPopupViewModel : BaseViewModel
             ConclusionText = AppRes.CheckListConformityVallatraOpPopUp_Conclusion_NotDefine;
             AutotestConformityRadNextGenViewModel.Instance.IsEnableButtonConformityReport = false;
         }
-        else if (IsCheckedLed && IsCheckedButton && IsCheckedBluetooth)
+        else if (IsCheckedLed && IsCheckedButton && IsCheckedBluetooth && IsCheckedChargingIndicator && IsCheckedStateOfBox)
         {
             ConclusionText = AppRes.CheckListConformityVallatraOpPopUp_Conclusion_Compliant;
             AutotestConformityRadNextGenViewModel.Instance.IsEnableButtonConformityReport = true;
