@@ -43,6 +43,11 @@ public partial class SpectrometryConformityVallatraOpView : ContentView
     /// </summary>
     private void grapheSpectre_SelectionChanged(object sender, ChartSelectionChangedEventArgs chartSelectionChangedEventArgs)
     {
+        if (!chartSelectionChangedEventArgs.NewIndexes.Any())
+        {
+            return;
+        }
+
         if (EntryEnergieMinimum.IsFocused)
         {
             SpectrometryViewModel.Instance.GrapheSpectreMinimumValueSelectionChanged(chartSelectionChangedEventArgs.NewIndexes.First());
