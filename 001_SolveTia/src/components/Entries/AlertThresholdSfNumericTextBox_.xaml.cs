@@ -53,7 +53,7 @@ public partial class AlertThresholdSfNumericTextBox : Frame
 
 	private void NumericTextBox_OnTextChanged(object sender, TextChangedEventArgs e)
 	{
-		if (NumericTextBox.Text.All(char.IsDigit) || NumericTextBox.Text.Contains(',') || NumericTextBox.Text.Contains('.'))
+		if (NumericTextBox.Text.All(c => char.IsDigit(c) || c == ',' || c == '.'))
 		{
 			if (NumericTextBox.Text.Contains('.') && Thread.CurrentThread.CurrentCulture.Name == "fr-FR")
 			{
