@@ -52,8 +52,8 @@ public partial class AlertThresholdVallatraOpNumericTextBox
 
     private void NumericTextBox_OnTextChanged(object sender, TextChangedEventArgs e)
     {
-        if (NumericTextBox.Text.All(char.IsDigit) || NumericTextBox.Text.Contains(",") ||
-            NumericTextBox.Text.Contains("."))
+        if (NumericTextBox.Text.All(c => char.IsDigit(c) || c == ',' ||
+            c == '.'))
         {
             if (NumericTextBox.Text.Contains(".") &&
                 Thread.CurrentThread.CurrentCulture.Name == "fr-FR")
