@@ -977,7 +977,7 @@ namespace Syncfusion.Maui.PdfViewer
                         List<PointF> points = new List<PointF>();
                         if (annotationView is ShapeDrawableView shapeView && shapeView.PolylinePoints != null)
                         {
-                            for (int i = 0; i < shapeView.PolylinePoints.Count; i++)
+                            for (int i = 0; i < polyLine.Points.Count; i++)
                                 points.Add(new PointF((float)(polyLine.Points[i].X * multiplier), (float)(polyLine.Points[i].Y * multiplier)));
 
                             shapeView.PolylinePoints = points;
@@ -998,7 +998,7 @@ namespace Syncfusion.Maui.PdfViewer
                             List<PointF> points = new List<PointF>();
                             if (annotationView is ShapeDrawableView shapeView && shapeView.PolylinePoints != null)
                             {
-                                for (int i = 0; i < shapeView.PolylinePoints.Count; i++)
+                                for (int i = 0; i < polygon.Points.Count; i++)
                                     points.Add(new PointF((float)(polygon.Points[i].X * multiplier), (float)(polygon.Points[i].Y * multiplier)));
                                 shapeView.PolylinePoints = points;
                             }
