@@ -177,7 +177,7 @@ namespace Syncfusion.Maui.PdfViewer
         internal override void Reset()
         {
             base.Reset();
-            this.SelectedItems = new ObservableCollection<string>() { this.Items[0] };
+            this.SelectedItems = this.Items.Count > 0 ? new ObservableCollection<string>() { this.Items[0] } : new ObservableCollection<string>();
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Syncfusion.Maui.PdfViewer
         internal override void Save()
         {
             base.Save();
-            if (this.LoadedField is PdfLoadedListBoxField listBox && this.SelectedItems.Count > 0)
+            if (this.LoadedField is PdfLoadedListBoxField listBox)
             {
                 listBox.SelectedValue = this.SelectedItems.ToArray();
                 listBox.Visibility = this.IsVisible ? PdfFormFieldVisibility.Visible : PdfFormFieldVisibility.Hidden;
