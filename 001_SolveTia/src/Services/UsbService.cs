@@ -44,7 +44,7 @@ namespace SolveTia.Services
 
         public bool GetUsbPortState()
         {
-            return _usbPort != null && _usbPort.IsOpen ? true : false;
+            return _usbPort != null && _usbPort.IsOpen;
         }
 
         public void Disconnect()

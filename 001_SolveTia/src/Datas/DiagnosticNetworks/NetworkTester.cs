@@ -16,7 +16,7 @@ namespace SolveTia.Datas.DiagnosticNetworks {
         public static Tuple<Color,String> TestSignal(List<WiFiAvailableNetwork> list) {
             double max = list.Max(obj => obj.NetworkRssiInDecibelMilliwatts);
             double min = list.Min(obj => obj.NetworkRssiInDecibelMilliwatts);
-            bool singleOnly = (list.Count <= 1 || Math.Abs(min-max) == 0)? true : false;
+            bool singleOnly = list.Count <= 1 || Math.Abs(min-max) == 0;
 
             double valOne = list[0].NetworkRssiInDecibelMilliwatts;
             String information = " " + Math.Abs(valOne).ToString() + "dBm";

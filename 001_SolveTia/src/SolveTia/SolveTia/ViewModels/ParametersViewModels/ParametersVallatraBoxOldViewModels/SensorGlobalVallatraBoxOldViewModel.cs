@@ -128,7 +128,7 @@ namespace SolveTia.ViewModels.ParametersViewModels.ParametersVallatraBoxOldViewM
         }
 
         // BUTTON APPAIR ////////////////////////////////////////////////////
-        public bool IsEnablePairButton => IsPairing == false ? true : false;
+        public bool IsEnablePairButton => !IsPairing;
         public double OpacityPairButton => IsPairing == false ? 1 : 0.5;
 
         public void UpdateStatePairButton()
