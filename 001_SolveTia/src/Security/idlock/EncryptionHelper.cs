@@ -19,7 +19,7 @@ namespace SolveTia.Security
             var argon2i = new Argon2i(Encoding.UTF8.GetBytes(plainText))
             {
                 Iterations = 4,
-                DegreeOfParallelism = Environment.ProcessorCount,
+                DegreeOfParallelism = 1,
                 MemorySize = 8192,
                 Salt = Encoding.UTF8.GetBytes("<ARGON2_SALT_PLACEHOLDER>")
             };
