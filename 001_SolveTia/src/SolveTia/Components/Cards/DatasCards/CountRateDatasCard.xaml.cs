@@ -38,13 +38,13 @@ public partial class CountRateDatasCard : SfCardView
             Mode = BindingMode.Default
         });
 
+        FlexLayout.SetBasis(CountRateLabel, DatasWidth);
         CountRateLabel.SetBinding(FlexLayout.BasisProperty, new Binding
         {
             Source = this,
             Path = nameof(DatasWidth),
             Mode = BindingMode.Default
         });
-        FlexLayout.SetBasis(CountRateLabel, DatasWidth);
 
         MoyenneDatas.SetBinding(Label.TextProperty, new Binding
         {
